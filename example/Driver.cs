@@ -80,13 +80,12 @@ public class Driver
 	static void SetTouches(Vector2[] points, TouchPhase phase) =>
 		StandIn.Touches = points.Select((p, i) => new Touch { fingerId = i, position = p, phase = phase }).ToList();
 
-	/// <summary>The active object named PATH, or whose path ends in PATH.</summary>
+	/// <summary>The first active object named PATH, or whose path ends in PATH.</summary>
 	GameObject Find(string path)
 	{
-		var found = StandIn.ActiveObjects().Where(g => StandIn.PathOf(g) == path || StandIn.PathOf(g).EndsWith("/" + path)).ToList();
-		if (found.Count == 1) return found[0];
-		output.WriteLine(found.Count == 0 ? "no active object " + path : "which one? " + string.Join(", ", found.Select(StandIn.PathOf)));
-		return null;
+		var found = StandIn.ActiveObjects().FirstOrDefault(g => StandIn.PathOf(g) == path || StandIn.PathOf(g).EndsWith("/" + path));
+		if (found == null) output.WriteLine("no active object " + path);
+		return found;
 	}
 
 	void Screen()
