@@ -13,5 +13,7 @@ public static class Program
 			if (Console.IsInputRedirected) Console.WriteLine("> " + line);
 			if (!driver.Run(line.Trim())) break;
 		}
+		// The Unity player writes the prefs when the game quits.
+		UnityEngine.PlayerPrefs.Save();
 	}
 }
