@@ -220,12 +220,14 @@ public class JobTests
 		using var game = new Play();
 		game.Do(Play.Match, "tap btn_booster_2");
 		Assert.Equal(600, (int)game.Global.coins);
+		int coins = game.Global.coins;
 		Assert.StartsWith("MATCH BEGINS IN", game.Text("start_text").Replace("\n", " "));
-		game.Do("wait 10");
+		Assert.Contains("Booster: FireSpeed", game.Do("wait 10"));
 		var gm = GameObject.Find("GameManager").GetComponent<GameManager>();
 		Assert.True(gm.roundStarted && gm.preRoundMenuClosed);
 		var hero = GameObject.Find("hero");
 		var start = hero.transform.position;
+		Assert.Contains(gm.spawnPoints, p => Mathf.Abs(p.x - start.x) <= 120 && Mathf.Abs(p.y - start.y) <= 120);
 		game.Do("hold joyPos 60 0 1");
 		Assert.True(hero.transform.position.x > start.x + 50);
 		game.Do("tap btn_pause");
@@ -242,7 +244,11 @@ public class JobTests
 		game.Do("wait 3");
 		Assert.Equal("MATCH RESULT", game.Text("postRoundMenu/label"));
 		Assert.Equal(game.Global.kills + " / " + game.Global.death, game.Text("kills_text"));
+		int matchCoins = GameObject.Find("hero").GetComponent<Hero>().coins;
+		Assert.Equal(matchCoins.ToString(), game.Text("coinsmatch_text"));
+		Assert.Equal(coins + matchCoins + 100, (int)game.Global.coins);
 		Assert.Equal(game.Global.coins.ToString(), game.Text("coinstotal_text"));
+		Assert.Equal("DAILY BONUS", game.Text("bonusdaily/label"));
 		Assert.Equal(1, ObscuredPrefs.GetInt("roundsPlayed"));
 		Assert.False(ObscuredPrefs.GetBool("firstTimePlay"));
 		game.Do("wait 10");
