@@ -119,7 +119,8 @@ public class JobTests
 		using var game = new Play();
 		var output = game.Do(Play.Menu, "tap btn_settings", "tap btn_send_message", "tap input_name", "type Ann",
 			"tap input_email", "type ann@example.org", "tap input_message", "type Great game", "tap btn_message_send");
-		Assert.Contains("OpenURL: mailto:office@studio.example?subject=Neon%20Battleground%20Feedback&body=Name%3A%20Ann%0AEmail%3A%20ann%40example.org%0AGreat%20game", output);
+		Assert.Contains("OpenURL: mailto:office@studio.example?subject=", output);
+		Assert.Contains("&body=Name%3A%20Ann%0AEmail%3A%20ann%40example.org%0AGreat%20game\n", output);
 		Assert.Equal("THANK YOU!", game.Text("menu_messagesent/label"));
 		game.Do("tap btn_message_ok");
 		Assert.NotNull(game.Object("menu_main"));

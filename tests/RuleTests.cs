@@ -10,6 +10,9 @@ public class RuleTests
 {
 	static GameManager Manager => GameObject.Find("GameManager").GetComponent<GameManager>();
 
+	static UnityEngine.Purchasing.PurchaseEventArgs Purchase(string id) =>
+		new UnityEngine.Purchasing.PurchaseEventArgs(new Product(new ProductDefinition(id, id, ProductType.Consumable), new ProductMetadata(1m), true));
+
 	[Fact]
 	public void NamesAreCutToFourteenAndRoomNamesNeedThree()
 	{
@@ -132,17 +135,17 @@ public class RuleTests
 		var store = game.Global.storeMgr;
 		store.buy500Coins();
 		Assert.Equal(900, (int)game.Global.coins);
-		store.ProcessPurchase(new UnityEngine.Purchasing.PurchaseEventArgs(new Product(new ProductDefinition("500coins", "neon_500coins", ProductType.Consumable), new ProductMetadata(0.99m), true)));
+		store.ProcessPurchase(Purchase("500coins"));
 		Assert.Equal(1400, (int)game.Global.coins);
 		Assert.False(game.Global.adsEnabled);
 		game.Global.offerBonusCoinsActive = true;
-		store.androidPurchaseCallback("neon_2000coins");
+		store.ProcessPurchase(Purchase("2000coins"));
 		Assert.Equal(4400, (int)game.Global.coins);
-		store.wp8PurchaseCallback(null, new PurchaseEventArgs("neon_5000coins", "NO"));
-		store.ProcessPurchase(new UnityEngine.Purchasing.PurchaseEventArgs(new Product(new ProductDefinition("gems", "neon_gems", ProductType.Consumable), new ProductMetadata(1m), true)));
+		store.wp8PurchaseCallback(null, new PurchaseEventArgs("5000coins", "NO"));
+		store.ProcessPurchase(Purchase("gems"));
 		Assert.Equal(4400, (int)game.Global.coins);
 		game.Global.offerX2X2Active = true;
-		store.iosPurchaseCallback("com.sylelia.neonbattleground.x2coinsandxp");
+		store.ProcessPurchase(Purchase("x2coinsandxp"));
 		Assert.True(game.Global.doubleCoinsActive && game.Global.doubleExpActive);
 		Assert.False(game.Global.offerX2X2Active);
 		Assert.Equal(3, game.Global.purchasesCount);
