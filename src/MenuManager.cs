@@ -1347,7 +1347,7 @@ public class MenuManager : MonoBehaviour
 		// code.
 		if (this.menuOffer.activeSelf && this.GlobalMgr.offerX2X2Active)
 		{
-			this.menuOffer.transform.Find("offer_x2/price").GetComponent<tk2dTextMesh>().text = this.GlobalMgr.shopPrices[5];
+			this.menuOffer.transform.Find("offer_x2/price").GetComponent<tk2dTextMesh>().text = this.GlobalMgr.shopPrices[6];
 		}
 		if (this.menuSpeedUp.activeSelf)
 		{

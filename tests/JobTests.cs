@@ -166,6 +166,7 @@ public class JobTests
 		using var seventh = game.Relaunch();
 		seventh.Do(Play.Menu, "tap badgeOffer", "wait 0.5");
 		Assert.Equal("LIMITED TIME OFFER!", seventh.Text("menu_offer/label"));
+		Assert.Equal("$6.99", seventh.Text("offer_x2/price"));
 		Assert.Matches("^2[0-3][: ][0-5][0-9]$", seventh.Text("badgeOffer/time"));
 		Assert.Contains("BuyProductID FAIL", seventh.Do("tap btn_buy_offer_x2"));
 	}
