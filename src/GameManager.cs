@@ -7,7 +7,10 @@ using Holoville.HOTween;
 /// the round, the round timer, and the results after it, then goes back to the room.
 /// Scene objects it looks up by name: GlobalManager, guiCamera, BulletsManager,
 /// BulletsManagerEnemy, spawnPoints (its children are the points), ddPoint, backgroundRoot,
-/// joyPos, joyRot, timer, preRoundMenu, pauseMenu, postRoundMenu (children below).
+/// joyPos, joyRot, timer, pauseMenu, preRoundMenu (children label, start_text, coins_label,
+/// coins_text, btn_booster_1..3/label) and postRoundMenu (children label, kills_text,
+/// coinsmatch_label, coinsmatch_text, coinstotal_label, coinstotal_text, bonusexp/label,
+/// bonusexp/text, bonusdaily/label, bonusdaily/text).
 /// Prefabs: hero and enemy (PhotonNetwork), plusOne, bullet (BulletsManager).
 /// </summary>
 public class GameManager : MonoBehaviour {
