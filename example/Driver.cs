@@ -64,7 +64,7 @@ public class Driver
 		for (int i = 0; i < paths.Length; i++)
 		{
 			var go = Find(paths[i]);
-			if (go == null) return;
+			if (go == null) { output.WriteLine("no active object " + paths[i]); return; }
 			Camera cam = GameObject.Find("GlobalManager").GetComponent<GlobalManager>().guiCam;
 			var p = cam.WorldToScreenPoint(go.transform.position);
 			points[i] = new Vector2(p.x + offsets[i].x, p.y + offsets[i].y);
@@ -80,13 +80,9 @@ public class Driver
 	static void SetTouches(Vector2[] points, TouchPhase phase) =>
 		StandIn.Touches = points.Select((p, i) => new Touch { fingerId = i, position = p, phase = phase }).ToList();
 
-	/// <summary>The first active object named PATH, or whose path ends in PATH.</summary>
-	GameObject Find(string path)
-	{
-		var found = StandIn.ActiveObjects().FirstOrDefault(g => StandIn.PathOf(g) == path || StandIn.PathOf(g).EndsWith("/" + path));
-		if (found == null) output.WriteLine("no active object " + path);
-		return found;
-	}
+	/// <summary>The first active object named PATH, or whose path ends in PATH; null if none.</summary>
+	public static GameObject Find(string path) =>
+		StandIn.ActiveObjects().FirstOrDefault(g => StandIn.PathOf(g) == path || StandIn.PathOf(g).EndsWith("/" + path));
 
 	void Screen()
 	{

@@ -121,14 +121,12 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void Start () {
-		Vector2 point = spawnPoints[Random.Range(0, spawnPoints.Count)];
-		PhotonNetwork.Instantiate("hero", new Vector3(point.x + Random.Range(-120f, 120f), point.y + Random.Range(-120f, 120f), 500f), Quaternion.identity, 0);
+		PhotonNetwork.Instantiate("hero", spawnPosition(), Quaternion.identity, 0);
 
 		// The master fills the empty seats with bots, one bot less for each other player.
 		if (PhotonNetwork.isMasterClient) {
 			for (int i = 0; i < 5; i++) {
-				point = spawnPoints[Random.Range(0, spawnPoints.Count)];
-				GameObject enemyObj = PhotonNetwork.InstantiateSceneObject("enemy", new Vector3(point.x + Random.Range(-120f, 120f), point.y + Random.Range(-120f, 120f), 500f), Quaternion.identity, 0, null);
+				GameObject enemyObj = PhotonNetwork.InstantiateSceneObject("enemy", spawnPosition(), Quaternion.identity, 0, null);
 				enemies[i] = enemyObj.GetComponent<Enemy>();
 				enemies[i].FakePlayerIndex = i;
 			}
@@ -138,6 +136,12 @@ public class GameManager : MonoBehaviour {
 		}
 
 		reInitPreScreen();
+	}
+
+	// A random spot near a random spawn point, as Enemy.enableEnemy picks one.
+	Vector3 spawnPosition () {
+		Vector2 point = spawnPoints[Random.Range(0, spawnPoints.Count)];
+		return new Vector3(point.x + Random.Range(-120f, 120f), point.y + Random.Range(-120f, 120f), 500f);
 	}
 
 	public void removeEnemy () {

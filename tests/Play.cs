@@ -38,8 +38,7 @@ public sealed class Play : IDisposable
 	/// <summary>The text of the active text mesh at PATH, or null.</summary>
 	public string Text(string path) => Object(path)?.GetComponent<tk2dTextMesh>().text;
 
-	public GameObject Object(string path) =>
-		StandIn.ActiveObjects().FirstOrDefault(g => StandIn.PathOf(g) == path || StandIn.PathOf(g).EndsWith("/" + path));
+	public GameObject Object(string path) => Driver.Find(path);
 
 	public GlobalManager Global => GameObject.Find("GlobalManager").GetComponent<GlobalManager>();
 
