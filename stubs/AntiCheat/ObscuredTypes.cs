@@ -32,7 +32,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
 		public float x { get { return value.x; } }
 		public float y { get { return value.y; } }
 		public static implicit operator ObscuredVector2(Vector2 value) { return new ObscuredVector2(value); }
-		public static implicit operator Vector2(ObscuredVector2 o) { return o.value; }
 		public override string ToString() { return value.ToString(); }
 	}
 }

@@ -16,19 +16,18 @@ namespace Holoville.HOTween {
 	public enum EaseType { Linear, EaseInCubic, EaseOutCubic, EaseOutQuad, EaseOutElastic }
 
 	public class TweenParms {
-		internal readonly List<(string name, object value, bool relative)> props = new List<(string, object, bool)>();
+		internal readonly List<(string name, object value)> props = new List<(string, object)>();
 		internal EaseType ease = EaseType.EaseOutQuad; // HOTween's default ease
 		internal float delay;
 		internal TweenDelegate.TweenCallback onComplete;
-		public TweenParms Prop(string propName, object endVal) { return Prop(propName, endVal, false); }
-		public TweenParms Prop(string propName, object endVal, bool isRelative) { props.Add((propName, endVal, isRelative)); return this; }
+		public TweenParms Prop(string propName, object endVal) { props.Add((propName, endVal)); return this; }
 		public TweenParms Ease(EaseType easeType) { ease = easeType; return this; }
 		public TweenParms Delay(float delay) { this.delay = delay; return this; }
 		public TweenParms OnComplete(TweenDelegate.TweenCallback function) { onComplete = function; return this; }
 	}
 
 	public class Tweener {
-		class Channel { public PropertyInfo prop; public FieldInfo field; public Type type; public object end; public bool relative; public float[] from, to; }
+		class Channel { public PropertyInfo prop; public FieldInfo field; public Type type; public object end; public float[] from, to; }
 		internal readonly object target;
 		internal bool killed;
 		readonly float duration;
@@ -40,7 +39,7 @@ namespace Holoville.HOTween {
 		internal Tweener(object target, float duration, TweenParms parms) {
 			this.target = target; this.duration = duration; this.parms = parms;
 			foreach (var p in parms.props) {
-				var c = new Channel { prop = target.GetType().GetProperty(p.name, BindingFlags.Public | BindingFlags.Instance), end = p.value, relative = p.relative };
+				var c = new Channel { prop = target.GetType().GetProperty(p.name, BindingFlags.Public | BindingFlags.Instance), end = p.value };
 				if (c.prop == null) c.field = target.GetType().GetField(p.name, BindingFlags.Public | BindingFlags.Instance);
 				c.type = c.prop != null ? c.prop.PropertyType : c.field != null ? c.field.FieldType : null;
 				if (c.type == null) throw new ArgumentException("HOTween: " + target.GetType().Name + " has no property or field " + p.name);
@@ -62,7 +61,6 @@ namespace Holoville.HOTween {
 				foreach (var c in channels) {
 					c.from = Parts(c.prop != null ? c.prop.GetValue(target) : c.field.GetValue(target));
 					c.to = Parts(c.end);
-					if (c.relative) for (int i = 0; i < c.to.Length; i++) c.to[i] += c.from[i];
 				}
 			}
 			float t = duration <= 0f ? 1f : Math.Min(1f, (elapsed - parms.delay) / duration);

@@ -37,7 +37,7 @@ namespace Photon
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { All, Others, MasterClient, OthersBuffered }
 
 public enum DisconnectCause { ExceptionOnConnect, DisconnectByClientTimeout }
 
@@ -99,19 +99,14 @@ public class Room : RoomInfo
 
 public struct PhotonMessageInfo
 {
-	public readonly PhotonPlayer sender;
-	public readonly double timestamp;
-	public readonly PhotonView photonView;
-	internal PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view) { this.sender = sender; this.timestamp = timestamp; photonView = view; }
 }
 
 // What OnPhotonSerializeView writes to or reads from. The lone client has no one to send to, so nothing calls it.
 public class PhotonStream
 {
-	readonly List<object> data;
+	readonly List<object> data = new List<object>();
 	int next;
 	public bool isWriting { get; }
-	public PhotonStream(bool write, object[] incoming) { isWriting = write; data = new List<object>(incoming ?? new object[0]); }
 	public void SendNext(object obj) { if (isWriting) data.Add(obj); }
 	public object ReceiveNext() => !isWriting && next < data.Count ? data[next++] : null;
 }
@@ -154,7 +149,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	{
 		if (!gameObject.activeInHierarchy) return;
 		args = args ?? new object[0];
-		var info = new PhotonMessageInfo(PhotonNetwork.player, Time.time, this);
+		var info = new PhotonMessageInfo();
 		bool found = false;
 		foreach (var b in StandIn.ActiveBehaviours())
 		{

@@ -19,7 +19,7 @@ namespace UnityEngine
 		public static void LogError(object message) => StandIn.Print("Error: " + (message?.ToString() ?? "Null"));
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, IPhonePlayer, Android, WP8Player, WindowsEditor, OSXEditor }
+	public enum RuntimePlatform { LinuxPlayer, IPhonePlayer }
 
 	public static class Application
 	{
@@ -42,7 +42,7 @@ namespace UnityEngine
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, W, A, S, D }
+	public enum KeyCode { Escape, UpArrow, DownArrow, LeftArrow, RightArrow, W, A, S, D }
 
 	public struct Touch
 	{
@@ -136,10 +136,9 @@ namespace UnityEngine
 	{
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size => extents * 2;
 	}
 
-	// bounds: the host (or a plug-in stand-in such as tk2d) sets localSize; the world box follows the transform
+	// bounds: nothing is drawn and nothing sets localSize, so the bounds are empty: a box of size zero at the transform's position
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
@@ -151,17 +150,15 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
 	public struct Rect
 	{
-		public float x, y, width, height;
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public Rect(float x, float y, float width, float height) { }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, MiddleCenter }
+	public enum TextAnchor { UpperLeft }
 	public class GUIStyleState { public Color textColor; }
 	public class GUIStyle
 	{

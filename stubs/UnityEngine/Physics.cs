@@ -35,26 +35,23 @@ namespace UnityEngine
 		}
 	}
 
-	// The 2D extent is set by the host: a box `size` (width, height in local units) or, when radius > 0, a circle; centred on the transform,
+	// The 2D extent is set by the host: a box `size` (width, height in local units), centred on the transform,
 	// scaled by its lossy scale, rotation ignored.
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public Vector2 size = new Vector2(1, 1);
-		public float radius;
 		internal bool Live => enabled && !destroyed && gameObject.inWorld && !gameObject.destroyed && gameObject.activeInHierarchy;
-		internal (float x, float y, float hx, float hy, float r) Shape()
+		internal (float x, float y, float hx, float hy) Shape()
 		{
 			var p = transform.position; var s = transform.lossyScale;
-			return radius > 0 ? (p.x, p.y, 0, 0, radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y))) : (p.x, p.y, size.x * Math.Abs(s.x) / 2, size.y * Math.Abs(s.y) / 2, 0);
+			return (p.x, p.y, size.x * Math.Abs(s.x) / 2, size.y * Math.Abs(s.y) / 2);
 		}
-		internal static bool Overlap((float x, float y, float hx, float hy, float r) a, (float x, float y, float hx, float hy, float r) b)
+		internal static bool Overlap((float x, float y, float hx, float hy) a, (float x, float y, float hx, float hy) b)
 		{
-			// distance from b's centre to a's box (a zero box for a circle), compared with the radii
+			// the gap between the two boxes along x and along y; they overlap when neither has one
 			float dx = Math.Max(0, Math.Abs(b.x - a.x) - a.hx - b.hx), dy = Math.Max(0, Math.Abs(b.y - a.y) - a.hy - b.hy);
-			float r = a.r + b.r;
-			return r > 0 ? dx * dx + dy * dy <= r * r : dx <= 0 && dy <= 0;
+			return dx <= 0 && dy <= 0;
 		}
 	}
 
@@ -108,7 +105,7 @@ namespace UnityEngine
 			var hits = new List<RaycastHit>();
 			foreach (var c in Colliders())
 			{
-				var s = c.Shape(); var p = (ray.origin.x, ray.origin.y, 0f, 0f, 0f);
+				var s = c.Shape(); var p = (ray.origin.x, ray.origin.y, 0f, 0f);
 				if (Collider.Overlap(s, p)) hits.Add(new RaycastHit { collider = c, distance = Math.Abs(c.transform.position.z - ray.origin.z), point = new Vector3(ray.origin.x, ray.origin.y, c.transform.position.z) });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
@@ -118,7 +115,6 @@ namespace UnityEngine
 	// Orthographic: the view is 2 * orthographicSize world units high (times Screen's aspect wide), centred on the camera's position.
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 		public float aspect => (float)Screen.width / Screen.height;
 		public static Camera main => StandIn.objects.Where(g => !g.destroyed && g.tag == "MainCamera" && g.activeInHierarchy)

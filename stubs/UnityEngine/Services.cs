@@ -32,10 +32,10 @@ namespace UnityEngine
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum ProductType { Consumable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum PurchaseFailureReason { }
+	public enum InitializationFailureReason { PurchasingUnavailable }
 
 	public interface IStoreController { ProductCollection products { get; } void InitiatePurchase(Product product); }
 	public interface IExtensionProvider { }
@@ -69,8 +69,7 @@ namespace UnityEngine.Purchasing
 	}
 	public class ProductCollection
 	{
-		readonly List<Product> all;
-		public ProductCollection(IEnumerable<Product> products) { all = new List<Product>(products); }
+		readonly List<Product> all = new List<Product>();
 		public Product WithID(string id) => all.Find(p => p.definition.id == id);
 	}
 	public class PurchaseEventArgs
