@@ -41,6 +41,9 @@ public class JobTests
 		using var game = new Play();
 		game.Do(Play.Upgrades);
 		Assert.Equal("SCOUT I", game.Text("heroName"));
+		game.Global.skillPoints = 2;
+		game.Do("tap btn_shop");
+		Assert.Equal("2", game.Text("text_skillp"));
 		var health = game.Object("param_1/bar_green").GetComponent<tk2dSlicedSprite>();
 		Assert.Equal(2 * (120f - 70) * 100 / 300, health.dimensions.x, 3);
 		game.Do("tap btn_next");
@@ -263,7 +266,7 @@ public class JobTests
 		using var game = new Play();
 		game.Do(Play.Menu, "tap btn_play_big", "wait 61");
 		Assert.Equal("DISCONNECTED DUE TO INACTIVITY", game.Text("menu_disconnect/label").Replace("\n", " "));
-		game.Do("tap btn_disconnect_ok", "tap btn_play_big", "wait 1", "tap btn_lobby_random", "wait 1", "net down", "wait 2");
+		game.Do("tap btn_disconnect_ok", "tap btn_play_big", "wait 1", "tap btn_lobby_random", "wait 1", "net down", "wait 11");
 		Assert.Equal("...CONNECTION LOST...", game.Text("menu_disconnect/label"));
 	}
 

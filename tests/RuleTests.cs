@@ -62,13 +62,26 @@ public class RuleTests
 	{
 		using var game = new Play();
 		game.Do(Play.Menu, "tap btn_play_big", "wait 1.5");
-		Assert.InRange(game.Global.averagePing, (4 * 600 + 35) / 5, (4 * 600 + 65) / 5);
+		int ping = PhotonNetwork.GetPing();
+		Assert.InRange(ping, 100, 120);
+		Assert.Equal(Mathf.RoundToInt((4 * 600 + ping) / 5f), game.Global.averagePing);
 		game.Do("wait 4");
-		Assert.InRange(game.Global.averagePing, 35, 65);
+		Assert.Equal(ping, game.Global.averagePing);
 		Assert.True(game.Global.pingCounter >= 5);
 		game.Do("tap btn_lobby_back", "wait 1");
 		Assert.Equal(1, game.Global.pingCounter);
-		Assert.InRange(game.Global.averagePing, (4 * 35 + 600) / 5, (4 * 65 + 600) / 5);
+		Assert.Equal(Mathf.RoundToInt((4 * ping + 600) / 5f), game.Global.averagePing);
+	}
+
+	[Fact]
+	public void TheRoomPlaysOfflineWhenNoRoomIsJoinedWithinSixSeconds()
+	{
+		using var game = new Play();
+		game.Do(Play.Menu, "tap btn_play_big", "wait 2", "net down", "tap btn_lobby_random", "wait 5");
+		Assert.Equal("room", StandIn.SceneName);
+		game.Do("wait 3");
+		Assert.StartsWith("level_", StandIn.SceneName);
+		Assert.True(PhotonNetwork.offlineMode);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 // Stand-in for Photon PUN's PhotonNetwork and, behind it, the Photon Cloud: an in-process game server holding the rooms of the one local client.
+// Unlike the Cloud, which removes a room when its last player leaves, it keeps an empty room for EmptyRoomTtl, so that the one client can list and join a room it left.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,9 +10,10 @@ public static class PhotonNetwork
 {
 	enum State { Disconnected, Connecting, Master, Joining, Joined, Leaving }
 
-	const float Step = 0.1f;         // the server's answer time
-	const float Timeout = 1.5f;      // no answer for this long while the network is down: the connection fails
-	const float EmptyRoomTtl = 60f;  // an empty room is kept this long, then goes away
+	const float Step = 0.1f;            // the server's answer time
+	const float ConnectTimeout = 1.5f;  // no answer to a connect attempt for this long: it fails
+	const float Timeout = 10f;          // Photon's client timeout: an established connection silent this long is dropped
+	const float EmptyRoomTtl = 60f;     // an empty room is kept this long, then goes away
 
 	class Pending { public float due, posted; public bool local; public Action act; }
 
@@ -23,7 +25,7 @@ public static class PhotonNetwork
 	static PhotonHandler handler;
 	static float silence;
 	static int lastViewId;
-	static System.Random rng;
+	static int roundTrip;  // ms from a request being posted to the server's answer running
 	static PhotonPlayer local;
 
 	public static int sendRate, sendRateOnSerialize, MaxResendsBeforeDisconnect;
@@ -35,7 +37,7 @@ public static class PhotonNetwork
 	{
 		state = State.Disconnected; offline = insideLobby = false; current = null;
 		rooms = new List<Room>(); queue = new List<Pending>(); handler = null; silence = 0; lastViewId = 0;
-		rng = new System.Random(1); local = new PhotonPlayer(true);
+		roundTrip = 0; local = new PhotonPlayer(true);
 		sendRate = 20; sendRateOnSerialize = 10; MaxResendsBeforeDisconnect = 5; automaticallySyncScene = false;
 	}
 
@@ -52,7 +54,7 @@ public static class PhotonNetwork
 	public static int countOfPlayersInRooms => online ? rooms.Sum(r => r.playerCount) : 0;
 	public static int countOfPlayers => online ? 1 : 0;
 	public static RoomInfo[] GetRoomList() => online ? rooms.Where(r => r.visible).ToArray<RoomInfo>() : new RoomInfo[0];
-	public static int GetPing() => online ? 35 + rng.Next(30) : 0;
+	public static int GetPing() => online ? roundTrip : 0;
 
 	public static bool offlineMode
 	{
@@ -73,9 +75,11 @@ public static class PhotonNetwork
 		if (offline) { offline = false; current = null; }
 		if (state != State.Disconnected) { Debug.Log("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + state); return false; }
 		state = State.Connecting; silence = 0;
-		Post(Step, () => Send("OnConnectedToPhoton"));
-		Post(2 * Step, () => { state = State.Master; Send("OnConnectedToMaster"); });
-		Post(3 * Step, JoinedLobby);
+		Post(Step, () =>
+		{
+			Send("OnConnectedToPhoton");
+			Post(Step, () => { state = State.Master; Send("OnConnectedToMaster"); Post(Step, JoinedLobby); });
+		});
 		return true;
 	}
 
@@ -154,8 +158,11 @@ public static class PhotonNetwork
 		if (state != State.Joined) { Debug.Log("PhotonNetwork.LeaveRoom() failed: not in a room"); return false; }
 		ExitRoom();
 		state = State.Leaving;
-		Post(Step, () => Send("OnLeftRoom"));
-		Post(2 * Step, () => { state = State.Master; Send("OnConnectedToMaster"); JoinedLobby(); });
+		Post(Step, () =>
+		{
+			Send("OnLeftRoom");
+			Post(Step, () => { state = State.Master; Send("OnConnectedToMaster"); JoinedLobby(); });
+		});
 		return true;
 	}
 
@@ -216,26 +223,26 @@ public static class PhotonNetwork
 
 	// ---- objects
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data = null) =>
-		Spawn(prefabName, position, rotation, group, local.ID, "Instantiate");
+		Spawn(prefabName, position, rotation, local.ID, "Instantiate");
 
 	public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data = null)
 	{
-		if (isMasterClient) return Spawn(prefabName, position, rotation, group, 0, "InstantiateSceneObject");
+		if (isMasterClient) return Spawn(prefabName, position, rotation, 0, "InstantiateSceneObject");
 		Debug.LogError("Failed to InstantiateSceneObject prefab: " + prefabName + ". Client is not the MasterClient in this room.");
 		return null;
 	}
 
 	// The prefab's view gets its owner and a new ID before it is copied, so the copy's Awake already sees them.
-	static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, int group, int owner, string op)
+	static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, int owner, string op)
 	{
 		if (current == null) { Debug.LogError("Failed to " + op + " prefab: " + prefabName + ". Client should be in a room."); return null; }
 		var prefab = Resources.Load(prefabName) as GameObject;
 		var view = prefab == null ? null : prefab.GetComponent<PhotonView>();
 		if (view == null) { Debug.LogError("Failed to " + op + " prefab: " + prefabName + ". It must be in Resources and have a PhotonView."); return null; }
-		int oldId = view.viewID, oldOwner = view.ownerId, oldGroup = view.group;
-		view.viewID = NextViewId(); view.ownerId = owner; view.group = group;
+		int oldId = view.viewID, oldOwner = view.ownerId;
+		view.viewID = NextViewId(); view.ownerId = owner;
 		try { return (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation); }
-		finally { view.viewID = oldId; view.ownerId = oldOwner; view.group = oldGroup; }
+		finally { view.viewID = oldId; view.ownerId = oldOwner; }
 	}
 
 	internal static int NextViewId() => ++lastViewId;
@@ -267,7 +274,7 @@ public static class PhotonNetwork
 		if (!offline && state != State.Disconnected && StandIn.NetworkDown)
 		{
 			silence += Time.deltaTime;
-			if (silence >= Timeout) Drop();
+			if (silence >= (state == State.Connecting ? ConnectTimeout : Timeout)) Drop();
 		}
 		else silence = 0;
 
@@ -277,6 +284,7 @@ public static class PhotonNetwork
 		for (Pending p; (p = queue.FirstOrDefault(Due)) != null; )
 		{
 			queue.Remove(p);
+			if (!p.local) roundTrip = Mathf.RoundToInt((Time.time - p.posted) * 1000);
 			p.act();
 		}
 	}

@@ -115,7 +115,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 {
 	public int viewID;
 	public int ownerId;  // 0: the room's (scene objects), else the owning player's ID
-	public int group;
 
 	static readonly Dictionary<(Type, string), MethodInfo[]> rpcs = new Dictionary<(Type, string), MethodInfo[]>();
 
