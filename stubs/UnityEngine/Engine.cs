@@ -138,14 +138,13 @@ namespace UnityEngine
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 	}
 
-	// bounds: nothing is drawn and nothing sets localSize, so the bounds are empty: a box of size zero at the transform's position
+	// bounds: nothing is drawn, so the bounds are empty: a box of size zero at the transform's position
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
-		public Vector3 localSize;
 		Material mat;
 		public Material material { get => mat ?? (mat = new Material()); set => mat = value; }
-		public Bounds bounds => new Bounds(transform.position, Vector3.Scale(localSize, transform.lossyScale));
+		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 
 	public class ParticleSystem : Component
