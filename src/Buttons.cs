@@ -365,7 +365,7 @@ int noActionTimer = 0;
 			GlobalMgr.saveGame();
 			MenuMgr.menuNoCoins.GetComponent<ShopManagerInit>().hideTwitterItem();
 			MenuMgr.upgradesBlinkCoins();
-			Application.OpenURL("http://twitter.com/intent/tweet?text="+WWW.EscapeURL("Amazing online multiplayer shooter #NeonBattleground check it out http://sylelia.example/neon_battleground.html")+"&amp;lang=en"); 
+			Application.OpenURL("http://twitter.com/intent/tweet?text="+WWW.EscapeURL("Amazing online multiplayer shooter #NeonBattleground check it out http://sylelia.example/neon_battleground.html")+"&lang=en"); 
 		}
 		if(this.gameObject.name == "btn_nocoins_fb"){
 		}

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Random = UnityEngine.Random;
@@ -512,9 +513,9 @@ public class GlobalManager : Photon.MonoBehaviour {
 									
 		ObscuredPrefs.SetInt("purchasesCount",purchasesCount);
 		
-		// The date is stored with DateTime.ToString and read back with DateTime.Parse, so both run
-		// under the same culture settings.
-		ObscuredPrefs.SetString("lastRewardDate",_lastRewardDate.ToString());
+		// The date is stored and read back in the invariant culture, so a change of the device's
+		// region between sessions does not change its format.
+		ObscuredPrefs.SetString("lastRewardDate",_lastRewardDate.ToString(CultureInfo.InvariantCulture));
 		
 		
 		for (int i = 0; i < 12; i ++)
@@ -588,9 +589,9 @@ public class GlobalManager : Photon.MonoBehaviour {
 			purchasesCount = ObscuredPrefs.GetInt("purchasesCount");
 			
 			
-			// Throws if the stored string cannot be parsed, for example after the date format
-			// changes between culture settings.
-			_lastRewardDate = System.DateTime.Parse(ObscuredPrefs.GetString("lastRewardDate"));
+			// A date that an older save wrote in another region's format is not read; the next
+			// reward then counts as a first day.
+			DateTime.TryParse(ObscuredPrefs.GetString("lastRewardDate"), CultureInfo.InvariantCulture, DateTimeStyles.None, out _lastRewardDate);
 			
 			
 			for (int i = 0; i < 12; i ++)

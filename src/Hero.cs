@@ -219,8 +219,6 @@ public class Hero : Photon.MonoBehaviour
 		joyPos = GameMgr.joyPos.GetComponent<Joystick>();
 		joyRot = GameMgr.joyRot.GetComponent<Joystick>();
 		
-		initData();
-		
 		GameObject player = Resources.Load ("playerName") as GameObject; 
 		nameObject = Instantiate (player).transform;
 		nameObject.position = transform.position;
@@ -255,6 +253,8 @@ public class Hero : Photon.MonoBehaviour
 			hLevel = (int)photonView.owner.customProperties["heroLevel"];
 			hType = (int)photonView.owner.customProperties["heroType"];
 		}
+		
+		initData();
 		
 		if (hType == 1)
 		{
@@ -387,6 +387,7 @@ public class Hero : Photon.MonoBehaviour
 		if (Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.A))
 		{
 			speedX = -speed * Time.deltaTime;
+			GlobalMgr.disconnectTimer = 0;
 		}
 
 		if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D))
@@ -398,11 +399,13 @@ public class Hero : Photon.MonoBehaviour
 		if (Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
 		{
 			speedY = speed * Time.deltaTime;
+			GlobalMgr.disconnectTimer = 0;
 		}
 
 		if (Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.S))
 		{
 			speedY = -speed * Time.deltaTime;
+			GlobalMgr.disconnectTimer = 0;
 		}
 		
 		GetComponent<Rigidbody>().AddForce(new Vector3(speedX * 1500, speedY * 1500, 0));
@@ -664,7 +667,7 @@ public class Hero : Photon.MonoBehaviour
 		
 		GlobalMgr.setPlayerProp("kills", GlobalMgr.kills);
 
-		if (doubleXpActive)
+		if (GameMgr.hero.doubleXpActive)
 		{
 			GameMgr.addPlusOne("+20 XP", _x, _y);
 			GameMgr.expEarned += 20;

@@ -284,18 +284,16 @@ public class LocalizationManager : MonoBehaviour {
 
 
 
-		// namesCopy is assigned the same list object, not a copy, so removing from namesCopy also
-		// removes from names.
-		namesCopy = names;
+		// namesCopy is a copy: the names taken from it stay in names.
+		namesCopy = new List<string>(names);
 	}
 
 	public List<string> names = new List<string>();
 	public List<string> namesCopy = new List<string>();
 
 	public void restoreNames() {
-		// Points namesCopy at names again; this shares the list and does not bring back removed
-		// entries.
-		namesCopy = names;
+		// A fresh copy of names, with the removed entries back.
+		namesCopy = new List<string>(names);
 	}
 	
 }

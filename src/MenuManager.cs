@@ -200,6 +200,7 @@ public class MenuManager : MonoBehaviour
 		{
 			UnityEngine.Debug.Log("Social Authentication succes v1.2");
 			this.showScoresAndAchButtons();
+			this.GlobalMgr.submitAchKillsCount(true);
 			// Both loads below only write to the log; they do not change game state.
 			Social.LoadAchievementDescriptions(delegate(IAchievementDescription[] descriptions)
 			{

@@ -107,12 +107,12 @@ public class PowerUp : Photon.MonoBehaviour {
 	[PunRPC]
 	public void spawn(float _x, float _y) {
 
-		// When this client does not own the view, or the pickup is already live, the request goes
-		// to the master client instead of being applied here.
+		// When this client does not own the view, the request goes to the master client instead of
+		// being applied here; a pickup that is already live stays where it is.
 		if (photonView.isMine && !inUse) {
 			transform.position = new Vector3(_x, _y, transform.position.z);
 			enable();
-		} else {
+		} else if (!photonView.isMine) {
 
 			photonView.RPC("spawn", PhotonTargets.MasterClient, _x, _y);
 
@@ -160,8 +160,9 @@ public class PowerUp : Photon.MonoBehaviour {
 			.Ease(EaseType.EaseOutCubic)
 		);
 
-		// Cleared for shield pickups as well, because disable() does not check isShield.
-		GameMgr.doubleDamageAvailable = false;
+		if (!isShield) {
+			GameMgr.doubleDamageAvailable = false;
+		}
 
 	}
 
@@ -189,7 +190,9 @@ public class PowerUp : Photon.MonoBehaviour {
 			.Ease(EaseType.EaseOutCubic).OnComplete(animComplete)
 		);
 
-		GameMgr.doubleDamageAvailable = true;
+		if (!isShield) {
+			GameMgr.doubleDamageAvailable = true;
+		}
 
 	}
 

@@ -367,6 +367,10 @@ public class RoomManager : MonoBehaviour {
 
 					items[i].Find("name").gameObject.GetComponent<tk2dTextMesh>().color = GlobalMgr.colorGreen;
 
+				} else {
+
+					items[i].Find("name").gameObject.GetComponent<tk2dTextMesh>().color = Color.white;
+
 				}
 
 			} else {

@@ -19,6 +19,7 @@ public class Enemy : Photon.MonoBehaviour {
 	int life = 100;
 	int maxLife = 100;
 	float fireTimer = 0.5f;
+	float fireSpeed = 0.3f;
 	int damage = 5;
 	int doubleDamage = 1;
 	int newDoubleDamage = 1;
@@ -124,10 +125,11 @@ public class Enemy : Photon.MonoBehaviour {
 		float levelNormal = (float)levelValue/40;
 
 		life = Mathf.RoundToInt(GlobalMgr.paramsMinMax[0].x + 20 + (GlobalMgr.paramsMinMax[0].y - GlobalMgr.paramsMinMax[0].x - 20) * levelNormal);
-		fireTimer = GlobalMgr.paramsMinMax[1].y - (GlobalMgr.paramsMinMax[1].y - GlobalMgr.paramsMinMax[1].x - 0.1f) * levelNormal;
+		maxLife = life;
+		fireSpeed = GlobalMgr.paramsMinMax[1].y - (GlobalMgr.paramsMinMax[1].y - GlobalMgr.paramsMinMax[1].x - 0.1f) * levelNormal;
 		accuracy = GlobalMgr.paramsMinMax[2].y - (GlobalMgr.paramsMinMax[2].y - GlobalMgr.paramsMinMax[2].x) * levelNormal;
 		damage = Mathf.RoundToInt(GlobalMgr.paramsMinMax[3].x + 5 + (GlobalMgr.paramsMinMax[3].y - GlobalMgr.paramsMinMax[3].x - 5) * levelNormal * Random.Range(0.5f,1f));
-		speed = GlobalMgr.paramsMinMax[4].x + 10 + (GlobalMgr.paramsMinMax[4].y - GlobalMgr.paramsMinMax[4].x - 10) * levelNormal;
+		_speed = GlobalMgr.paramsMinMax[4].x + 10 + (GlobalMgr.paramsMinMax[4].y - GlobalMgr.paramsMinMax[4].x - 10) * levelNormal;
 		
 		int shipType = Random.Range (1, 5);
 		int shipSubType = Random.Range (1, 4);
@@ -251,6 +253,14 @@ public class Enemy : Photon.MonoBehaviour {
 
 		float maxdAngle = 5 * Time.deltaTime;
 		
+		if (mAngle - mAngleNeed > 3.14159265358979324f)
+		{
+			mAngle -= 2 * 3.14159265358979324f;
+		}
+		else if (mAngle - mAngleNeed <= -3.14159265358979324f)
+		{
+			mAngle += 2 * 3.14159265358979324f;
+		}
 
 		if (Mathf.Abs (mAngle - mAngleNeed) > maxdAngle)
 		{
@@ -483,9 +493,13 @@ public class Enemy : Photon.MonoBehaviour {
 				_targets[Random.Range(0,_targets.Length)].transform;
 		}
 		
-		if (target.gameObject == gameObject)
+		if (target != null && target.gameObject == gameObject)
 		{
-			selectTarget ();
+			target = null;
+			if (_targets.Length > 1)
+			{
+				selectTarget ();
+			}
 		}
 		
 		reselectTargetTimer = Random.Range (2f, 5f);
@@ -531,7 +545,7 @@ public class Enemy : Photon.MonoBehaviour {
 				if (pointInEllipse (target.position.x, target.position.y))
 				{
 					photonView.RPC("playSoundLaser", PhotonTargets.All);
-					fireTimer = 0.3f;
+					fireTimer = fireSpeed;
 					
 					Quaternion bulletAngle = Quaternion.Euler(0,0,transform.rotation.eulerAngles.z+Random.Range(-accuracy,accuracy));
 					BulletsMgr.fireBullet(bulletStart_1.position, bulletAngle, damage * doubleDamage, doubleDamage == 1 ? false : true, FakePlayerIndex);

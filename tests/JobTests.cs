@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using CodeStage.AntiCheat.Storage;
 using UnityEngine;
@@ -23,9 +24,14 @@ public class JobTests
 	[Fact]
 	public void SettingsAreLoadedOnTheNextLaunchUntilProgressIsReset()
 	{
+		// The device's region, and with it the date format, changes between the first two launches.
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		using var game = new Play();
 		game.Do(Play.Menu, "tap btn_settings", "tap btn_sound_off", "tap btn_settings_back");
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
 		using var second = game.Relaunch();
+		CultureInfo.CurrentCulture = culture;
 		second.Do(Play.Menu, "tap btn_settings");
 		Assert.False(second.Global.soundEnabled);
 		Assert.Contains("btn_sound_on/label: ON (dimmed)", second.Screen());

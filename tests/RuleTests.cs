@@ -91,7 +91,7 @@ public class RuleTests
 		{
 			using var first = new Play();
 			first.Do(Play.Menu);
-			ObscuredPrefs.SetString("lastRewardDate", DateTime.Now.AddDays(-daysAgo).ToString());
+			ObscuredPrefs.SetString("lastRewardDate", DateTime.Now.AddDays(-daysAgo).ToString(System.Globalization.CultureInfo.InvariantCulture));
 			using var game = first.Relaunch();
 			Assert.Equal(reward, game.Global.checkDailyReward());
 			Assert.False(game.Global.checkDailyReward());
@@ -233,5 +233,56 @@ public class RuleTests
 		Manager.doubleDamageObject.transform.position = new Vector3(p.x, p.y, 500);
 		game.Do("wait 0.1");
 		Assert.Contains(": DOUBLE DAMAGE", game.Screen());
+		// The hero flies off and pauses: without its pings the pickup comes back, and is live when
+		// the hero, still with double damage, is shot down.
+		game.Do("hold joyPos 60 0 1", "tap btn_pause", "wait 4", "tap btn_pause_back");
+		Assert.True(Manager.doubleDamageAvailable);
+		p = hero.transform.position;
+		Manager.BulletsMgrEne.fireBullet(new Vector3(p.x - 100, p.y, p.z), Quaternion.identity, 1000, false, 0);
+		game.Do("wait 0.5");
+		Assert.Equal(1, (int)game.Global.death);
+		Assert.True(Manager.doubleDamageAvailable);
+	}
+
+	[Fact]
+	public void BotsFlyFireAndComeBackWithTheValuesOfTheirLevels()
+	{
+		using var game = new Play();
+		game.Do(Play.Match, "wait 10");
+		var bots = Manager.enemies;
+		int Level(Enemy e) => Math.Min(game.Global.fakePlayers[e.FakePlayerIndex].level, 40);
+		var top = new float[5];
+		for (int f = 0; f < 180; f++)
+		{
+			StandIn.Frame();
+			for (int i = 0; i < 5; i++) top[i] = Math.Max(top[i], bots[i].GetComponent<Rigidbody>().velocity.magnitude);
+		}
+		// The top speed follows the level's speed, 60 to 95.
+		var perSpeed = bots.Select((e, i) => top[i] / (60 + 35 * Level(e) / 40f)).ToArray();
+		Assert.True(bots.Select(Level).Distinct().Count() > 1);
+		Assert.InRange(perSpeed.Max() / perSpeed.Min(), 1f, 1.02f);
+		// The strongest bot alone: it fires every 0.5 to 0.2 s by level, and comes back with its full life.
+		var bot = bots.OrderBy(Level).Last();
+		foreach (var other in bots.Where(e => e != bot)) other.disableEnemy();
+		var shots = new System.Collections.Generic.List<int>();
+		GameObject[] Flying() => StandIn.ActiveObjects().Where(g => g.name == "bullet(Clone)").ToArray();
+		var flying = Flying();
+		for (int f = 0; f < 600; f++)
+		{
+			StandIn.Frame();
+			var now = Flying();
+			if (now.Except(flying).Any()) shots.Add(f);
+			flying = now;
+		}
+		Assert.True(shots.Count > 3);
+		Assert.True(shots.Zip(shots.Skip(1), (a, b) => b - a).Min() >= (int)((0.5f - 0.3f * Level(bot) / 40) * 60));
+		// Above level 1 a bot has more than 101 life.
+		Assert.True(Level(bot) > 1);
+		int kills = game.Global.kills;
+		Manager.BulletsMgr.fireBullet(bot.transform.position, Quaternion.identity, 1000, false);
+		game.Do("wait 0.1");
+		Manager.BulletsMgr.fireBullet(bot.transform.position, Quaternion.identity, 101, false);
+		game.Do("wait 0.1");
+		Assert.Equal(kills + 1, (int)game.Global.kills);
 	}
 }
