@@ -29,7 +29,7 @@ public class BloodManager : Photon.MonoBehaviour
 			this.inst = (Resources.Load("particles") as GameObject);
 			for (int i = 0; i < 10; i++)
 			{
-				this.exp = (UnityEngine.Object.Instantiate(this.inst) as GameObject).GetComponent<ParticleSystem>();
+				this.exp = UnityEngine.Object.Instantiate(this.inst).GetComponent<ParticleSystem>();
 				this.exp.transform.position = new Vector3(1000f, 1000f, this.posZ);
 				this.explosions.Add(this.exp);
 			}
@@ -39,12 +39,7 @@ public class BloodManager : Photon.MonoBehaviour
 	public void addExp(float posX, float posY, int _colorType)
 	{
 		// PhotonTargets.All includes the sender, so local effects also run through addExpRPC.
-		base.photonView.RPC("addExpRPC", PhotonTargets.All, new object[]
-		{
-			posX,
-			posY,
-			_colorType
-		});
+		base.photonView.RPC("addExpRPC", PhotonTargets.All, posX, posY, _colorType);
 	}
 
 	public void addHeroBlood(float posX, float posY)

@@ -14,7 +14,7 @@ public class BulletsManager : MonoBehaviour {
 
 		for (int i = 0; i < 30; i ++)
 		{
-			Bullet bullet = (Instantiate(bulletRes) as GameObject).GetComponent<Bullet>();
+			Bullet bullet = Instantiate(bulletRes).GetComponent<Bullet>();
 			bullet.gameObject.SetActive(false);
 			bullets.Add (bullet);
 		}

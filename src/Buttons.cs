@@ -266,22 +266,22 @@ int noActionTimer = 0;
 		}
 		// A point is spent only while points remain and the stat is below its cap of 5, so each
 		// stat ranges from 0 to 5.
-		if(this.gameObject.name == "plus_1" && (int)GlobalMgr.skillPoints>0 && (int)GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][0]<5){
+		if(this.gameObject.name == "plus_1" && GlobalMgr.skillPoints>0 && GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][0]<5){
 			GlobalMgr.skillPoints--;
 			GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][0]++;
 			MenuMgr.setUpgrades();
 		}
-		if(this.gameObject.name == "plus_2" && (int)GlobalMgr.skillPoints>0 && (int)GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][1]<5){
+		if(this.gameObject.name == "plus_2" && GlobalMgr.skillPoints>0 && GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][1]<5){
 			GlobalMgr.skillPoints--;
 			GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][1]++;
 			MenuMgr.setUpgrades();
 		}
-		if(this.gameObject.name == "plus_3" && (int)GlobalMgr.skillPoints>0 && (int)GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][2]<5){
+		if(this.gameObject.name == "plus_3" && GlobalMgr.skillPoints>0 && GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][2]<5){
 			GlobalMgr.skillPoints--;
 			GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][2]++;
 			MenuMgr.setUpgrades();
 		}
-		if(this.gameObject.name == "plus_4" && (int)GlobalMgr.skillPoints>0 && (int)GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][3]<5){
+		if(this.gameObject.name == "plus_4" && GlobalMgr.skillPoints>0 && GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][3]<5){
 			GlobalMgr.skillPoints--;
 			GlobalMgr.upgrades[GlobalMgr.heroCurrent-1][3]++;
 			MenuMgr.setUpgrades();

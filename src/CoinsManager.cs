@@ -16,7 +16,7 @@ public class CoinsManager : Photon.MonoBehaviour {
 		
 		for (int i = 0; i < 50; i ++)
 		{
-			coin = Instantiate(coinRes) as GameObject;
+			coin = Instantiate(coinRes);
 			coin.transform.position = new Vector3 (5000, 0, 500);
 			coin.transform.rotation = Quaternion.Euler(0, 0, 0);
 

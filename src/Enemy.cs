@@ -92,7 +92,7 @@ public class Enemy : Photon.MonoBehaviour {
 		targetPos = new Vector2 (GameMgr.ddPoint.x + Random.Range (-60f, 60f), GameMgr.ddPoint.y + Random.Range (-60f, 60f));
 
 		GameObject nameObjectResource = Resources.Load ("playerName") as GameObject;
-		nameObject = (Instantiate (nameObjectResource) as GameObject).transform;
+		nameObject = Instantiate (nameObjectResource).transform;
 		nameObject.position = transform.position;
 
 		if (PhotonNetwork.isMasterClient)
@@ -108,7 +108,7 @@ public class Enemy : Photon.MonoBehaviour {
 			nameObject.Find ("playerNameText").GetComponent<tk2dTextMesh>().text = string.Empty;
 			nameObject.Find ("level").GetComponent<tk2dTextMesh>().text = string.Empty;
 
-			level = Random.Range ((int)GlobalMgr.level - 4, (int)GlobalMgr.level + 10);
+			level = Random.Range (GlobalMgr.level - 4, GlobalMgr.level + 10);
 			if (level < 1)
 			{
 				level = 1;

@@ -27,7 +27,7 @@ public class FakePlayer {
 		kills = Random.Range (0, 13);
 		death = Random.Range (0, 13);
 		
-		int levelRandom = (int)GameObject.Find ("GlobalManager").GetComponent<GlobalManager>().level;
+		int levelRandom = GameObject.Find ("GlobalManager").GetComponent<GlobalManager>().level;
 		level = Random.Range (levelRandom - 4, levelRandom + 10);
 		
 		if (level < 1)

@@ -108,7 +108,7 @@ public class GameManager : MonoBehaviour {
 
 		GameObject plusOneRes = Resources.Load("plusOne") as GameObject;
 		for (int i = 0; i < 5; i++) {
-			plusOnes.Add((Instantiate(plusOneRes) as GameObject).GetComponent<PlusOne>());
+			plusOnes.Add(Instantiate(plusOneRes).GetComponent<PlusOne>());
 		}
 
 		preRoundTime = (float)GlobalMgr.roomProps["preRoundTime"];

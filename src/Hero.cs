@@ -150,7 +150,7 @@ public class Hero : Photon.MonoBehaviour
 
 		name = "hero";
 		
-		sendRate = (int)GameMgr.sendRate;
+		sendRate = GameMgr.sendRate;
 		
 		if (!GlobalMgr.soundEnabled)
 		{
@@ -292,7 +292,7 @@ public class Hero : Photon.MonoBehaviour
 		
 		shield = 0;
 		
-		maxShield = (ObscuredInt)Mathf.RoundToInt(GlobalMgr.shipsParams[heroCurrent - 1][5]);
+		maxShield = Mathf.RoundToInt(GlobalMgr.shipsParams[heroCurrent - 1][5]);
 		
 		//GlobalMgr.shipsParams[heroCurrent - 1][0] - basic hp
 		//GlobalMgr.shipsParams[heroCurrent - 1][1] - basic fire speed
@@ -302,10 +302,10 @@ public class Hero : Photon.MonoBehaviour
 		//GlobalMgr.shipsParams[heroCurrent - 1][5] - basic shield
 
 		speed = GlobalMgr.shipsParams[heroCurrent - 1][4];
-		damage = (ObscuredInt)(Mathf.RoundToInt(GlobalMgr.shipsParams[heroCurrent - 1][3]) + (int)GameMgr.GlobalMgr.upgrades[heroCurrent - 1][3]);
-		fireSpeed = GlobalMgr.shipsParams[heroCurrent - 1][1] - 0.01f * (int)GameMgr.GlobalMgr.upgrades[heroCurrent - 1][1];
-		accuracy = GlobalMgr.shipsParams[heroCurrent - 1][2] - 0.5f * (int)GameMgr.GlobalMgr.upgrades[heroCurrent - 1][2];
-		life = Mathf.RoundToInt(GlobalMgr.shipsParams[heroCurrent - 1][0]) + 10 * (int)GameMgr.GlobalMgr.upgrades[heroCurrent - 1][0];
+		damage = Mathf.RoundToInt(GlobalMgr.shipsParams[heroCurrent - 1][3]) + GameMgr.GlobalMgr.upgrades[heroCurrent - 1][3];
+		fireSpeed = GlobalMgr.shipsParams[heroCurrent - 1][1] - 0.01f * GameMgr.GlobalMgr.upgrades[heroCurrent - 1][1];
+		accuracy = GlobalMgr.shipsParams[heroCurrent - 1][2] - 0.5f * GameMgr.GlobalMgr.upgrades[heroCurrent - 1][2];
+		life = Mathf.RoundToInt(GlobalMgr.shipsParams[heroCurrent - 1][0]) + 10 * GameMgr.GlobalMgr.upgrades[heroCurrent - 1][0];
 		maxLife = life;
 	}
 	
@@ -923,7 +923,7 @@ public class Hero : Photon.MonoBehaviour
 				photonView.RPC("playSoundExpl", PhotonTargets.All);
 
 				// Player blood
-				GameMgr.BloodMgr.addExp(transform.position.x, transform.position.y, (int)heroType);
+				GameMgr.BloodMgr.addExp(transform.position.x, transform.position.y, heroType);
 				
 				Vector2 explodePos = new Vector2(transform.position.x, transform.position.y);
 				
@@ -1071,7 +1071,7 @@ public class Hero : Photon.MonoBehaviour
 		// Immortal Anim
 		if (immortal)
 		{
-			spriteColor.a += (3 * Time.deltaTime * (float)immortalAnimDirection);
+			spriteColor.a += (3 * Time.deltaTime * immortalAnimDirection);
 			if (spriteColor.a < 0.1f || spriteColor.a > 1f)
 			{
 				if (spriteColor.a > 1f)

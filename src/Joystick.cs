@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 
@@ -90,7 +89,7 @@ public class Joystick : MonoBehaviour {
 			mAngle = Mathf.Atan2(mDy,mDx);
 
 			// Radians to degrees, e.g. atan2(1,1) = 0.785 gives 45.
-			angle = mAngle/(float)Math.PI * 180;
+			angle = mAngle/Mathf.PI * 180;
 			transform.rotation = Quaternion.Euler(0,0,angle);
 			distance = Mathf.Sqrt(mDx*mDx+mDy*mDy) * ratioWidth;
 			// Knob travel is capped at 85 reference units from the centre.

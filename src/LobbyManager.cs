@@ -45,7 +45,7 @@ public class LobbyManager : MonoBehaviour {
 		// shown.
 		for(int i=0;i<20;i++) {
 			
-			var item = GameObject.Instantiate(_tabItemResource) as GameObject;
+			var item = GameObject.Instantiate(_tabItemResource);
 			item.layer = 8;
 			item.transform.parent = container;
 			item.transform.localPosition = new Vector3(0, 180-i*60, -10);

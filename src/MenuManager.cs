@@ -1,7 +1,5 @@
-using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -25,7 +23,7 @@ public class MenuManager : MonoBehaviour
 		else
 		{
 			GameObject original = Resources.Load("GlobalManager") as GameObject;
-			this.GlobalMgr = ((GameObject)UnityEngine.Object.Instantiate(original)).GetComponent<GlobalManager>();
+			this.GlobalMgr = UnityEngine.Object.Instantiate(original).GetComponent<GlobalManager>();
 		}
 		// Registers this menu with the global manager so it can call back into this screen, for
 		// example with promo code replies or offer updates.
@@ -181,7 +179,7 @@ public class MenuManager : MonoBehaviour
 		// once; otherwise ProcessAuthentication does this once sign-in ends.
 		if (!Social.localUser.authenticated)
 		{
-			Social.localUser.Authenticate(new Action<bool>(this.ProcessAuthentication));
+			Social.localUser.Authenticate(this.ProcessAuthentication);
 		}
 		else
 		{
@@ -633,7 +631,7 @@ public class MenuManager : MonoBehaviour
 			this.badgeOfferVisible = true;
 			if (openOfferWindow)
 			{
-				HOTween.To(this.badgeOffer, 0.3f, new TweenParms().Prop("localPosition", new Vector3(-75f, -87f, 0f)).Delay(0.2f).OnComplete(new TweenDelegate.TweenCallback(this.showOffer)));
+				HOTween.To(this.badgeOffer, 0.3f, new TweenParms().Prop("localPosition", new Vector3(-75f, -87f, 0f)).Delay(0.2f).OnComplete(this.showOffer));
 			}
 			else
 			{
@@ -1262,22 +1260,22 @@ public class MenuManager : MonoBehaviour
 		// Stats 5 and 6 take no upgrades.
 		for (int l = 1; l < 7; l++)
 		{
-			float num4 = (float)this.GlobalMgr.shipsParams[this.GlobalMgr.heroCurrent - 1][l - 1];
+			float num4 = this.GlobalMgr.shipsParams[this.GlobalMgr.heroCurrent - 1][l - 1];
 			if (l == 1)
 			{
-				num4 += (float)(10 * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0]);
+				num4 += 10 * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
 			}
 			if (l == 2)
 			{
-				num4 -= 0.01f * (float)this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
+				num4 -= 0.01f * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
 			}
 			if (l == 3)
 			{
-				num4 -= 0.5f * (float)this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
+				num4 -= 0.5f * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
 			}
 			if (l == 4)
 			{
-				num4 += (float)this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
+				num4 += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
 			}
 			// Example: a value of 150 with min 100 and max 200 gives 50 percent. If min equals max
 			// this divides by zero.

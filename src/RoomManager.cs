@@ -60,7 +60,7 @@ public class RoomManager : MonoBehaviour {
 
 		upgrdCounter = GameObject.Find("upgrades_counter");
 
-		if ((int)GlobalMgr.skillPoints > 0) {		
+		if (GlobalMgr.skillPoints > 0) {		
 			upgrdCounter.transform.Find("label").GetComponent<tk2dTextMesh>().text = GlobalMgr.skillPoints.ToString();
 		} else {
 			upgrdCounter.SetActive(false);
@@ -74,7 +74,7 @@ public class RoomManager : MonoBehaviour {
 		// 180 down to y = -120.
 		for (int i = 0; i < 6; i++) {
 			
-			GameObject newChatItem = Instantiate(tabMenuItem_obj) as GameObject;
+			GameObject newChatItem = Instantiate(tabMenuItem_obj);
 			newChatItem.layer = 8;
 
 			newChatItem.transform.parent = tabMenu.transform;
