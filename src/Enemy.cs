@@ -87,7 +87,7 @@ public class Enemy : Photon.MonoBehaviour {
 
 		spriteColor = GlobalMgr.colorYellow;
 		
-		mAngle = transform.rotation.eulerAngles.z / 180 * 3.14159265358979324f;
+		mAngle = transform.rotation.eulerAngles.z / 180 * Mathf.PI;
 
 		targetPos = new Vector2 (GameMgr.ddPoint.x + Random.Range (-60f, 60f), GameMgr.ddPoint.y + Random.Range (-60f, 60f));
 
@@ -253,13 +253,13 @@ public class Enemy : Photon.MonoBehaviour {
 
 		float maxdAngle = 5 * Time.deltaTime;
 		
-		if (mAngle - mAngleNeed > 3.14159265358979324f)
+		if (mAngle - mAngleNeed > Mathf.PI)
 		{
-			mAngle -= 2 * 3.14159265358979324f;
+			mAngle -= 2 * Mathf.PI;
 		}
-		else if (mAngle - mAngleNeed <= -3.14159265358979324f)
+		else if (mAngle - mAngleNeed <= -Mathf.PI)
 		{
-			mAngle += 2 * 3.14159265358979324f;
+			mAngle += 2 * Mathf.PI;
 		}
 
 		if (Mathf.Abs (mAngle - mAngleNeed) > maxdAngle)
@@ -297,7 +297,7 @@ public class Enemy : Photon.MonoBehaviour {
 			
 			lookAngle = Mathf.Atan2 (mDy, mDx);
 			
-			float needAngle = lookAngle/3.14159265358979324f*180;
+			float needAngle = lookAngle/Mathf.PI*180;
 			float currentZ = transform.rotation.eulerAngles.z;
 			
 			
