@@ -17,7 +17,7 @@ public class LogoScript : MonoBehaviour {
 
 		var _globalResourse = Resources.Load ("GlobalManager") as GameObject;
 		// Creates the global manager from its prefab once at startup.
-		GlobalManager globalMgr = GameObject.Instantiate(_globalResourse).GetComponent<GlobalManager>();
+		GameObject.Instantiate(_globalResourse);
 	}
 
 	void loadMenu() {

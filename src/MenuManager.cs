@@ -209,18 +209,7 @@ public class MenuManager : MonoBehaviour
 					string text = "Achievement Descriptions:\n";
 					foreach (IAchievementDescription achievementDescription in descriptions)
 					{
-						string text2 = text;
-						text = string.Concat(new string[]
-						{
-							text2,
-							"\t",
-							achievementDescription.id,
-							" ",
-							achievementDescription.title,
-							" ",
-							achievementDescription.unachievedDescription,
-							"\n"
-						});
+						text += "\t" + achievementDescription.id + " " + achievementDescription.title + " " + achievementDescription.unachievedDescription + "\n";
 					}
 					UnityEngine.Debug.Log(text);
 				}
@@ -238,20 +227,7 @@ public class MenuManager : MonoBehaviour
 					string text = "My achievements:\n";
 					foreach (IAchievement achievement in achievements)
 					{
-						string text2 = text;
-						text = string.Concat(new object[]
-						{
-							text2,
-							"\t",
-							achievement.id,
-							" ",
-							achievement.percentCompleted,
-							" ",
-							achievement.completed,
-							" ",
-							achievement.lastReportedDate,
-							"\n"
-						});
+						text += "\t" + achievement.id + " " + achievement.percentCompleted + " " + achievement.completed + " " + achievement.lastReportedDate + "\n";
 					}
 					UnityEngine.Debug.Log(text);
 				}
@@ -1140,11 +1116,10 @@ public class MenuManager : MonoBehaviour
 			this.menuUpgrades.transform.Find("price_text").gameObject.SetActive(true);
 			this.menuUpgrades.transform.Find("btn_buy").gameObject.SetActive(true);
 			this.menuUpgrades.transform.Find("btn_play").GetComponent<Buttons>().disableButton();
-			bool show = false;
-			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_1"), show);
-			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_2"), show);
-			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_3"), show);
-			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_4"), show);
+			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_1"), false);
+			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_2"), false);
+			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_3"), false);
+			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_4"), false);
 			// This index equals heroCurrent - 1, written out from type and level.
 			this.menuUpgrades.transform.Find("price_text").GetComponent<tk2dTextMesh>().text = this.GlobalMgr.shipsPrice[(this.GlobalMgr.heroType - 1) * 3 + this.GlobalMgr.heroLevel - 1].ToString();
 			this.menuUpgrades.transform.Find("btn_reset_points").gameObject.SetActive(false);
