@@ -133,25 +133,25 @@ public class Coin : MonoBehaviour {
 	/// Each network update restarts interpolation from where the coin is now toward the received
 	/// position.
 	/// </summary>
-	public void slaveStep(Vector2 _pos, bool a_active){
+	public void slaveStep(Vector2 _pos, bool newActive){
 		isMine = false;
 		GetComponent<Collider>().enabled = false;
 		fraction = 0;
 		correctPos = new Vector3(_pos.x,_pos.y,posZ);
 		lastPos = transform.position;
-		if(_active && !a_active){
-			_active = a_active;			
+		if(_active && !newActive){
+			_active = newActive;			
 			GetComponent<Renderer>().enabled = _active;
 		}
 		// A coin reactivated remotely snaps into place and becomes visible only on the second such
 		// update, so it does not appear at a stale position.
-		if(!_active && a_active){
+		if(!_active && newActive){
 			transform.position = correctPos;
 			lastPos = transform.position;
 			if(skipFrame){
 				skipFrame = false;
 			}else{
-				_active = a_active;
+				_active = newActive;
 				GetComponent<Renderer>().enabled = _active;
 				skipFrame = true;
 			}

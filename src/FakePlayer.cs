@@ -27,8 +27,8 @@ public class FakePlayer {
 		kills = Random.Range (0, 13);
 		death = Random.Range (0, 13);
 		
-		int levelRandom = GameObject.Find ("GlobalManager").GetComponent<GlobalManager>().level;
-		level = Random.Range (levelRandom - 4, levelRandom + 10);
+		int playerLevel = GameObject.Find ("GlobalManager").GetComponent<GlobalManager>().level;
+		level = Random.Range (playerLevel - 4, playerLevel + 10);
 		
 		if (level < 1)
 		{

@@ -928,8 +928,8 @@ public class Hero : Photon.MonoBehaviour
 				Vector2 explodePos = new Vector2(transform.position.x, transform.position.y);
 				
 				// Respawn at random pos
-				int rN = Random.Range(0, GameMgr.spawnPoints.Count);
-				Vector3 randPos = new Vector3(GameMgr.spawnPoints[rN].x + Random.Range(-120f, 120f), GameMgr.spawnPoints[rN].y + Random.Range(-120f, 120f), posZ);
+				int spawnIndex = Random.Range(0, GameMgr.spawnPoints.Count);
+				Vector3 randPos = new Vector3(GameMgr.spawnPoints[spawnIndex].x + Random.Range(-120f, 120f), GameMgr.spawnPoints[spawnIndex].y + Random.Range(-120f, 120f), posZ);
 				transform.position = randPos;
 				
 				// Spawn 7 coins

@@ -45,15 +45,15 @@ public class LobbyManager : MonoBehaviour {
 		// shown.
 		for(int i=0;i<20;i++) {
 			
-			var item = GameObject.Instantiate(_tabItemResource);
-			item.layer = 8;
-			item.transform.parent = container;
-			item.transform.localPosition = new Vector3(0, 180-i*60, -10);
-			item.transform.Find ("name").gameObject.GetComponent<tk2dTextMesh>().text = "___";
-			item.transform.Find ("players").gameObject.GetComponent<tk2dTextMesh>().text = "0/6";
+			var row = GameObject.Instantiate(_tabItemResource);
+			row.layer = 8;
+			row.transform.parent = container;
+			row.transform.localPosition = new Vector3(0, 180-i*60, -10);
+			row.transform.Find ("name").gameObject.GetComponent<tk2dTextMesh>().text = "___";
+			row.transform.Find ("players").gameObject.GetComponent<tk2dTextMesh>().text = "0/6";
 
-			item.transform.Find("btn_lobby_join_room").GetComponent<Buttons>().disableButton();
-			items.Add (item.transform);
+			row.transform.Find("btn_lobby_join_room").GetComponent<Buttons>().disableButton();
+			items.Add (row.transform);
 
 
 
@@ -105,9 +105,9 @@ public class LobbyManager : MonoBehaviour {
 
 	
 
-	public void JoinRoomPressed(string _i) {
+	public void JoinRoomPressed(string _roomName) {
 		GlobalMgr.enterCustomRoom = true;
-		GlobalMgr.customRoomName = _i;
+		GlobalMgr.customRoomName = _roomName;
 		GlobalMgr.loadLevelRoom();
 		
 	}

@@ -462,15 +462,15 @@ public class MenuManager : MonoBehaviour
 	public void enterCodeOkPressed()
 	{
 		this.GlobalMgr.windowAllertActive = true;
-		Transform transform = this.menuPromoCode.transform.Find("modal");
+		Transform modal = this.menuPromoCode.transform.Find("modal");
 		if (this.enterCodeInput.inputName.Length < 1)
 		{
-			transform.gameObject.SetActive(true);
-			transform.Find("label_invalid").gameObject.SetActive(true);
-			transform.Find("label_invalid").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["promocodeused"];
-			transform.Find("coins_sprite").gameObject.SetActive(false);
-			transform.Find("coins_text").gameObject.SetActive(false);
-			transform.Find("label_ok").gameObject.SetActive(false);
+			modal.gameObject.SetActive(true);
+			modal.Find("label_invalid").gameObject.SetActive(true);
+			modal.Find("label_invalid").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["promocodeused"];
+			modal.Find("coins_sprite").gameObject.SetActive(false);
+			modal.Find("coins_text").gameObject.SetActive(false);
+			modal.Find("label_ok").gameObject.SetActive(false);
 		}
 		else if (this.GlobalMgr.promocodeTimer >= 300f)
 		{
@@ -489,17 +489,17 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public void promocodeResponseOk(string coinsCount)
 	{
-		int num = int.Parse(coinsCount);
+		int coinsAdded = int.Parse(coinsCount);
 		this.GlobalMgr.windowAllertActive = true;
-		Transform transform = this.menuPromoCode.transform.Find("modal");
-		transform.gameObject.SetActive(true);
-		transform.Find("label_invalid").gameObject.SetActive(false);
-		transform.Find("coins_sprite").gameObject.SetActive(true);
-		transform.Find("coins_text").gameObject.SetActive(true);
-		transform.Find("coins_text").GetComponent<tk2dTextMesh>().text = num.ToString();
-		transform.Find("label_ok").gameObject.SetActive(true);
-		transform.Find("label_ok").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["promocodgot"];
-		this.GlobalMgr.coins += num;
+		Transform modal = this.menuPromoCode.transform.Find("modal");
+		modal.gameObject.SetActive(true);
+		modal.Find("label_invalid").gameObject.SetActive(false);
+		modal.Find("coins_sprite").gameObject.SetActive(true);
+		modal.Find("coins_text").gameObject.SetActive(true);
+		modal.Find("coins_text").GetComponent<tk2dTextMesh>().text = coinsAdded.ToString();
+		modal.Find("label_ok").gameObject.SetActive(true);
+		modal.Find("label_ok").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["promocodgot"];
+		this.GlobalMgr.coins += coinsAdded;
 		this.GlobalMgr.saveGame();
 		this.GlobalMgr.promocodeTimer = 0f;
 	}
@@ -507,25 +507,25 @@ public class MenuManager : MonoBehaviour
 	public void promocodeResponseInvalid()
 	{
 		this.GlobalMgr.windowAllertActive = true;
-		Transform transform = this.menuPromoCode.transform.Find("modal");
-		transform.gameObject.SetActive(true);
-		transform.Find("label_invalid").gameObject.SetActive(true);
-		transform.Find("label_invalid").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["promocodeused"];
-		transform.Find("coins_sprite").gameObject.SetActive(false);
-		transform.Find("coins_text").gameObject.SetActive(false);
-		transform.Find("label_ok").gameObject.SetActive(false);
+		Transform modal = this.menuPromoCode.transform.Find("modal");
+		modal.gameObject.SetActive(true);
+		modal.Find("label_invalid").gameObject.SetActive(true);
+		modal.Find("label_invalid").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["promocodeused"];
+		modal.Find("coins_sprite").gameObject.SetActive(false);
+		modal.Find("coins_text").gameObject.SetActive(false);
+		modal.Find("label_ok").gameObject.SetActive(false);
 	}
 
 	public void promocodeWait5min()
 	{
 		this.GlobalMgr.windowAllertActive = true;
-		Transform transform = this.menuPromoCode.transform.Find("modal");
-		transform.gameObject.SetActive(true);
-		transform.Find("label_invalid").gameObject.SetActive(true);
-		transform.Find("label_invalid").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["promocodewait"];
-		transform.Find("coins_sprite").gameObject.SetActive(false);
-		transform.Find("coins_text").gameObject.SetActive(false);
-		transform.Find("label_ok").gameObject.SetActive(false);
+		Transform modal = this.menuPromoCode.transform.Find("modal");
+		modal.gameObject.SetActive(true);
+		modal.Find("label_invalid").gameObject.SetActive(true);
+		modal.Find("label_invalid").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["promocodewait"];
+		modal.Find("coins_sprite").gameObject.SetActive(false);
+		modal.Find("coins_text").gameObject.SetActive(false);
+		modal.Find("label_ok").gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -622,8 +622,8 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public void initSettings()
 	{
-		Color color = new Color(1f, 1f, 1f, 1f);
-		Color color2 = new Color(1f, 1f, 1f, 0.4f);
+		Color colorSelected = new Color(1f, 1f, 1f, 1f);
+		Color colorDimmed = new Color(1f, 1f, 1f, 0.4f);
 		this.menuSettings.transform.Find("label").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["settings"];
 		this.menuSettings.transform.Find("label_sound").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["setsound"];
 		this.menuSettings.transform.Find("label_reset").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["setresetlabel"];
@@ -639,31 +639,31 @@ public class MenuManager : MonoBehaviour
 		this.menuSettings.transform.Find("btn_entercode").gameObject.SetActive(false);
 		if (this.GlobalMgr.soundEnabled)
 		{
-			this.menuSettings.transform.Find("btn_sound_on").GetComponent<tk2dSlicedSprite>().color = color;
-			this.menuSettings.transform.Find("btn_sound_on").Find("label").GetComponent<tk2dTextMesh>().color = color;
-			this.menuSettings.transform.Find("btn_sound_off").GetComponent<tk2dSlicedSprite>().color = color2;
-			this.menuSettings.transform.Find("btn_sound_off").Find("label").GetComponent<tk2dTextMesh>().color = color2;
+			this.menuSettings.transform.Find("btn_sound_on").GetComponent<tk2dSlicedSprite>().color = colorSelected;
+			this.menuSettings.transform.Find("btn_sound_on").Find("label").GetComponent<tk2dTextMesh>().color = colorSelected;
+			this.menuSettings.transform.Find("btn_sound_off").GetComponent<tk2dSlicedSprite>().color = colorDimmed;
+			this.menuSettings.transform.Find("btn_sound_off").Find("label").GetComponent<tk2dTextMesh>().color = colorDimmed;
 		}
 		else
 		{
-			this.menuSettings.transform.Find("btn_sound_on").GetComponent<tk2dSlicedSprite>().color = color2;
-			this.menuSettings.transform.Find("btn_sound_on").Find("label").GetComponent<tk2dTextMesh>().color = color2;
-			this.menuSettings.transform.Find("btn_sound_off").GetComponent<tk2dSlicedSprite>().color = color;
-			this.menuSettings.transform.Find("btn_sound_off").Find("label").GetComponent<tk2dTextMesh>().color = color;
+			this.menuSettings.transform.Find("btn_sound_on").GetComponent<tk2dSlicedSprite>().color = colorDimmed;
+			this.menuSettings.transform.Find("btn_sound_on").Find("label").GetComponent<tk2dTextMesh>().color = colorDimmed;
+			this.menuSettings.transform.Find("btn_sound_off").GetComponent<tk2dSlicedSprite>().color = colorSelected;
+			this.menuSettings.transform.Find("btn_sound_off").Find("label").GetComponent<tk2dTextMesh>().color = colorSelected;
 		}
 		if (this.GlobalMgr.slowDevice)
 		{
-			this.menuSettings.transform.Find("btn_quality_high").GetComponent<tk2dSlicedSprite>().color = color2;
-			this.menuSettings.transform.Find("btn_quality_high").Find("label").GetComponent<tk2dTextMesh>().color = color2;
-			this.menuSettings.transform.Find("btn_quality_med").GetComponent<tk2dSlicedSprite>().color = color;
-			this.menuSettings.transform.Find("btn_quality_med").Find("label").GetComponent<tk2dTextMesh>().color = color;
+			this.menuSettings.transform.Find("btn_quality_high").GetComponent<tk2dSlicedSprite>().color = colorDimmed;
+			this.menuSettings.transform.Find("btn_quality_high").Find("label").GetComponent<tk2dTextMesh>().color = colorDimmed;
+			this.menuSettings.transform.Find("btn_quality_med").GetComponent<tk2dSlicedSprite>().color = colorSelected;
+			this.menuSettings.transform.Find("btn_quality_med").Find("label").GetComponent<tk2dTextMesh>().color = colorSelected;
 		}
 		else
 		{
-			this.menuSettings.transform.Find("btn_quality_high").GetComponent<tk2dSlicedSprite>().color = color;
-			this.menuSettings.transform.Find("btn_quality_high").Find("label").GetComponent<tk2dTextMesh>().color = color;
-			this.menuSettings.transform.Find("btn_quality_med").GetComponent<tk2dSlicedSprite>().color = color2;
-			this.menuSettings.transform.Find("btn_quality_med").Find("label").GetComponent<tk2dTextMesh>().color = color2;
+			this.menuSettings.transform.Find("btn_quality_high").GetComponent<tk2dSlicedSprite>().color = colorSelected;
+			this.menuSettings.transform.Find("btn_quality_high").Find("label").GetComponent<tk2dTextMesh>().color = colorSelected;
+			this.menuSettings.transform.Find("btn_quality_med").GetComponent<tk2dSlicedSprite>().color = colorDimmed;
+			this.menuSettings.transform.Find("btn_quality_med").Find("label").GetComponent<tk2dTextMesh>().color = colorDimmed;
 		}
 	}
 
@@ -829,13 +829,13 @@ public class MenuManager : MonoBehaviour
 		if (this.menuUpgrades != null && this.menuUpgrades.activeSelf)
 		{
 			this.hideNoCoins();
-			Transform transform = this.menuUpgrades.transform.Find("curr_coins_text");
-			transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-			HOTween.To(transform, 0.5f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutElastic).Delay(0.2f));
-			Transform transform2 = this.menuUpgrades.transform.Find("curr_coins_flare");
-			transform2.gameObject.SetActive(true);
-			transform2.localScale = new Vector3(7f, 1f, 1f);
-			HOTween.To(transform2, 0.8f, new TweenParms().Prop("localScale", new Vector3(0f, 0f, 0f)).Delay(0.2f));
+			Transform coinsText = this.menuUpgrades.transform.Find("curr_coins_text");
+			coinsText.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+			HOTween.To(coinsText, 0.5f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutElastic).Delay(0.2f));
+			Transform coinsFlare = this.menuUpgrades.transform.Find("curr_coins_flare");
+			coinsFlare.gameObject.SetActive(true);
+			coinsFlare.localScale = new Vector3(7f, 1f, 1f);
+			HOTween.To(coinsFlare, 0.8f, new TweenParms().Prop("localScale", new Vector3(0f, 0f, 0f)).Delay(0.2f));
 		}
 	}
 
@@ -848,26 +848,26 @@ public class MenuManager : MonoBehaviour
 		this.menuResetPoints.SetActive(true);
 		this.GlobalMgr.windowAllertActive = true;
 		this.menuResetPoints.transform.Find("label").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["resetpointslabel"];
-		int num = 0;
+		int points = 0;
 		// upgrades is indexed by heroCurrent - 1, so heroCurrent must be 1 to 12 (4 types times 3
 		// levels).
-		num += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
-		num += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
-		num += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
-		num += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
-		int num2 = num * 200;
-		if (num2 <= this.GlobalMgr.coins)
+		points += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
+		points += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
+		points += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
+		points += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
+		int cost = points * 200;
+		if (cost <= this.GlobalMgr.coins)
 		{
 			this.menuResetPoints.transform.Find("reset_noCoins_text").gameObject.SetActive(false);
 			this.menuResetPoints.transform.Find("reset_ok_text").gameObject.SetActive(true);
-			this.menuResetPoints.transform.Find("reset_ok_text").Find("cost").GetComponent<tk2dTextMesh>().text = num2.ToString();
-			this.menuResetPoints.transform.Find("reset_ok_text").Find("points_count").GetComponent<tk2dTextMesh>().text = num.ToString();
+			this.menuResetPoints.transform.Find("reset_ok_text").Find("cost").GetComponent<tk2dTextMesh>().text = cost.ToString();
+			this.menuResetPoints.transform.Find("reset_ok_text").Find("points_count").GetComponent<tk2dTextMesh>().text = points.ToString();
 			this.menuResetPoints.transform.Find("reset_ok_text/btn_reset_points_ok/label").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["resetpointsbtnok"];
 			// English uses only one and many forms; other languages add a form for 2 to 4. A total
 			// of 0 takes the many form.
 			if (this.GlobalMgr._lang == this.GlobalMgr._locManager._en)
 			{
-				if (num == 1)
+				if (points == 1)
 				{
 					this.menuResetPoints.transform.Find("reset_ok_text").Find("text_part_1").GetComponent<tk2dTextMesh>().text = string.Format(this.GlobalMgr._lang["resetpointsoktext"], this.GlobalMgr._lang["resetpoints_one"]);
 				}
@@ -876,11 +876,11 @@ public class MenuManager : MonoBehaviour
 					this.menuResetPoints.transform.Find("reset_ok_text").Find("text_part_1").GetComponent<tk2dTextMesh>().text = string.Format(this.GlobalMgr._lang["resetpointsoktext"], this.GlobalMgr._lang["resetpoints_many"]);
 				}
 			}
-			else if (num == 1)
+			else if (points == 1)
 			{
 				this.menuResetPoints.transform.Find("reset_ok_text").Find("text_part_1").GetComponent<tk2dTextMesh>().text = string.Format(this.GlobalMgr._lang["resetpointsoktext"], this.GlobalMgr._lang["resetpoints_one"]);
 			}
-			else if (num > 1 && num < 5)
+			else if (points > 1 && points < 5)
 			{
 				this.menuResetPoints.transform.Find("reset_ok_text").Find("text_part_1").GetComponent<tk2dTextMesh>().text = string.Format(this.GlobalMgr._lang["resetpointsoktext"], this.GlobalMgr._lang["resetpoints_twotofour"]);
 			}
@@ -895,11 +895,11 @@ public class MenuManager : MonoBehaviour
 			this.menuResetPoints.transform.Find("reset_ok_text").gameObject.SetActive(false);
 			this.menuResetPoints.transform.Find("reset_noCoins_text").Find("text_part_1").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["resetpointsnopart1"];
 			this.menuResetPoints.transform.Find("reset_noCoins_text").Find("text_part_2").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["resetpointsnopart2"];
-			this.menuResetPoints.transform.Find("reset_noCoins_text").Find("cost").GetComponent<tk2dTextMesh>().text = num2.ToString();
-			this.menuResetPoints.transform.Find("reset_noCoins_text").Find("points_count").GetComponent<tk2dTextMesh>().text = num.ToString();
+			this.menuResetPoints.transform.Find("reset_noCoins_text").Find("cost").GetComponent<tk2dTextMesh>().text = cost.ToString();
+			this.menuResetPoints.transform.Find("reset_noCoins_text").Find("points_count").GetComponent<tk2dTextMesh>().text = points.ToString();
 			if (this.GlobalMgr._lang == this.GlobalMgr._locManager._en)
 			{
-				if (num == 1)
+				if (points == 1)
 				{
 					this.menuResetPoints.transform.Find("reset_noCoins_text").Find("text_part_3").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["resetpoints_one"];
 				}
@@ -908,11 +908,11 @@ public class MenuManager : MonoBehaviour
 					this.menuResetPoints.transform.Find("reset_noCoins_text").Find("text_part_3").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["resetpoints_many"];
 				}
 			}
-			else if (num == 1)
+			else if (points == 1)
 			{
 				this.menuResetPoints.transform.Find("reset_noCoins_text").Find("text_part_3").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["resetpoints_one"];
 			}
-			else if (num > 1 && num < 5)
+			else if (points > 1 && points < 5)
 			{
 				this.menuResetPoints.transform.Find("reset_noCoins_text").Find("text_part_3").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["resetpoints_twotofour"];
 			}
@@ -931,22 +931,22 @@ public class MenuManager : MonoBehaviour
 
 	/// <summary>
 	/// Gives the points of the current ship back and takes 200 coins for each. It does not check
-	/// the balance again, so it relies on the pop-up only offering this button when num * 200 &lt;=
+	/// the balance again, so it relies on the pop-up only offering this button when points * 200 &lt;=
 	/// coins. setUpgrades saves the result.
 	/// </summary>
 	public void resetPointsOk()
 	{
-		int num = 0;
-		num += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
-		num += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
-		num += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
-		num += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
+		int points = 0;
+		points += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
+		points += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
+		points += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
+		points += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
 		this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0] = 0;
 		this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1] = 0;
 		this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2] = 0;
 		this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3] = 0;
-		this.GlobalMgr.skillPoints += num;
-		this.GlobalMgr.coins -= num * 200;
+		this.GlobalMgr.skillPoints += points;
+		this.GlobalMgr.coins -= points * 200;
 		this.hideResetPoints();
 		this.setUpgrades();
 	}
@@ -1042,9 +1042,9 @@ public class MenuManager : MonoBehaviour
 			}
 			bar.Find("glow").gameObject.SetActive(false);
 		}
-		Color color2 = bar.Find("label").GetComponent<tk2dTextMesh>().color;
-		color2.a = color.a;
-		bar.Find("label").GetComponent<tk2dTextMesh>().color = color2;
+		Color labelColor = bar.Find("label").GetComponent<tk2dTextMesh>().color;
+		labelColor.a = color.a;
+		bar.Find("label").GetComponent<tk2dTextMesh>().color = labelColor;
 		bar.GetComponent<tk2dSprite>().color = color;
 		bar.Find("p1").GetComponent<tk2dSprite>().color = color;
 		bar.Find("p2").GetComponent<tk2dSprite>().color = color;
@@ -1072,12 +1072,12 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public void setUpgrades()
 	{
-		Transform transform = null;
-		float num = 2f;
+		Transform paramsRoot = null;
+		float barWidthScale = 2f;
 		if (this.GlobalMgr.shipsOpened[this.GlobalMgr.heroCurrent - 1])
 		{
-			transform = this.menuUpgrades.transform.Find("params");
-			num = 2f;
+			paramsRoot = this.menuUpgrades.transform.Find("params");
+			barWidthScale = 2f;
 			this.menuUpgrades.transform.Find("upgrade_bar_1").gameObject.SetActive(true);
 			this.menuUpgrades.transform.Find("upgrade_bar_2").gameObject.SetActive(true);
 			this.menuUpgrades.transform.Find("upgrade_bar_3").gameObject.SetActive(true);
@@ -1092,12 +1092,12 @@ public class MenuManager : MonoBehaviour
 			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_2"), true);
 			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_3"), true);
 			this.showHideUpgradeBar(this.menuUpgrades.transform.Find("upgrade_bar_4"), true);
-			int num2 = 0;
-			num2 += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
-			num2 += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
-			num2 += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
-			num2 += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
-			if (num2 > 0)
+			int pointsSpent = 0;
+			pointsSpent += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
+			pointsSpent += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
+			pointsSpent += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
+			pointsSpent += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
+			if (pointsSpent > 0)
 			{
 				this.menuUpgrades.transform.Find("btn_reset_points").gameObject.SetActive(true);
 			}
@@ -1108,8 +1108,8 @@ public class MenuManager : MonoBehaviour
 		}
 		else
 		{
-			transform = this.menuUpgrades.transform.Find("params");
-			num = 2f;
+			paramsRoot = this.menuUpgrades.transform.Find("params");
+			barWidthScale = 2f;
 			this.menuUpgrades.transform.Find("text_skillp").gameObject.SetActive(false);
 			this.menuUpgrades.transform.Find("label_skillp").gameObject.SetActive(false);
 			this.menuUpgrades.transform.Find("price_coin").gameObject.SetActive(true);
@@ -1125,15 +1125,15 @@ public class MenuManager : MonoBehaviour
 			this.menuUpgrades.transform.Find("btn_reset_points").gameObject.SetActive(false);
 		}
 		this.menuUpgrades.transform.Find("heroName").GetComponent<tk2dTextMesh>().text = this.GlobalMgr.shipsNames[this.GlobalMgr.heroCurrent - 1];
-		Transform transform2 = this.menuUpgrades.transform.Find("text_skillp");
+		Transform skillPointsText = this.menuUpgrades.transform.Find("text_skillp");
 		// Plays the pulse only when the shown points differ from the real ones. The label must
 		// hold an integer in the scene, or int.Parse throws.
-		if (int.Parse(transform2.GetComponent<tk2dTextMesh>().text) != this.GlobalMgr.skillPoints)
+		if (int.Parse(skillPointsText.GetComponent<tk2dTextMesh>().text) != this.GlobalMgr.skillPoints)
 		{
-			transform2.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-			HOTween.To(transform2, 0.4f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutElastic));
+			skillPointsText.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+			HOTween.To(skillPointsText, 0.4f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutElastic));
 		}
-		transform2.GetComponent<tk2dTextMesh>().text = this.GlobalMgr.skillPoints.ToString();
+		skillPointsText.GetComponent<tk2dTextMesh>().text = this.GlobalMgr.skillPoints.ToString();
 		this.menuUpgrades.transform.Find("curr_coins_text").GetComponent<tk2dTextMesh>().text = this.GlobalMgr.coins.ToString();
 		// Coin counts of 10000 or more get a narrower width so five or more digits fit.
 		if (this.GlobalMgr.coins >= 10000)
@@ -1146,41 +1146,41 @@ public class MenuManager : MonoBehaviour
 		}
 		for (int i = 0; i < 4; i++)
 		{
-			Transform transform3 = this.menuUpgrades.transform.Find("upgrade_bar_" + (i + 1));
-			transform3.Find("label").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd" + (i + 1)];
+			Transform upgradeBar = this.menuUpgrades.transform.Find("upgrade_bar_" + (i + 1));
+			upgradeBar.Find("label").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd" + (i + 1)];
 			// A bar glows while it is below its cap of 5 and there are points left to spend.
 			if (this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][i] < 5 && this.GlobalMgr.skillPoints > 0)
 			{
-				transform3.Find("glow").GetComponent<AlphaBlink>().enable();
+				upgradeBar.Find("glow").GetComponent<AlphaBlink>().enable();
 			}
 			else
 			{
-				transform3.Find("glow").GetComponent<AlphaBlink>().disable();
+				upgradeBar.Find("glow").GetComponent<AlphaBlink>().disable();
 			}
 			for (int j = 0; j < 5; j++)
 			{
-				Transform transform4 = transform3.Find("p" + (j + 1));
+				Transform pip = upgradeBar.Find("p" + (j + 1));
 				if (this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][i] > j)
 				{
 					// The sprite id is compared before and after, so a pip pops only when it has
 					// just turned green, not on every redraw.
-					int spriteId = transform4.GetComponent<tk2dSprite>().spriteId;
-					transform4.GetComponent<tk2dSprite>().SetSprite("upgrade_green");
-					if (spriteId != transform4.GetComponent<tk2dSprite>().spriteId)
+					int spriteId = pip.GetComponent<tk2dSprite>().spriteId;
+					pip.GetComponent<tk2dSprite>().SetSprite("upgrade_green");
+					if (spriteId != pip.GetComponent<tk2dSprite>().spriteId)
 					{
-						transform4.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-						HOTween.To(transform4, 0.4f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutElastic));
+						pip.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+						HOTween.To(pip, 0.4f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutElastic));
 					}
 				}
 				else
 				{
-					transform4.GetComponent<tk2dSprite>().SetSprite("upgrade_blue");
+					pip.GetComponent<tk2dSprite>().SetSprite("upgrade_blue");
 				}
 			}
 			// 20 is all four bars at their cap of 5. The achievement flag keeps the value that
 			// submitAchievement returns, so a failed submit is tried again on a later redraw.
-			int num3 = this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0] + this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1] + this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2] + this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
-			if (num3 == 20 && !this.GlobalMgr.achFullUpgrade)
+			int pointsSpent = this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0] + this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1] + this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2] + this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
+			if (pointsSpent == 20 && !this.GlobalMgr.achFullUpgrade)
 			{
 				this.GlobalMgr.achFullUpgrade = this.GlobalMgr.submitAchievement("neon_fullupgrade", 100.0);
 			}
@@ -1223,49 +1223,49 @@ public class MenuManager : MonoBehaviour
 			this.menuUpgrades.transform.Find("btn_prev").GetComponent<Buttons>().enableButton();
 			this.menuUpgrades.transform.Find("btn_next").GetComponent<Buttons>().enableButton();
 		}
-		transform.Find("param_1").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd1"];
-		transform.Find("param_2").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd2"];
-		transform.Find("param_3").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd3"];
-		transform.Find("param_4").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd4"];
-		transform.Find("param_5").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd5"];
-		transform.Find("param_6").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd6"];
+		paramsRoot.Find("param_1").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd1"];
+		paramsRoot.Find("param_2").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd2"];
+		paramsRoot.Find("param_3").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd3"];
+		paramsRoot.Find("param_4").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd4"];
+		paramsRoot.Find("param_5").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd5"];
+		paramsRoot.Find("param_6").Find("text_params").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrd6"];
 		// Each stat bar is base stat plus upgrades, placed within paramsMinMax as 0 to 100
-		// percent, then times num (2) for a width of up to 200. Upgrades add 10 per level to stat
-		// 1 and 1 per level to stat 4, and take away 0.01 and 0.5 per level from stats 2 and 3.
-		// Stats 5 and 6 take no upgrades.
+		// percent, then times barWidthScale (2) for a width of up to 200. Upgrades add 10 per level
+		// to stat 1 and 1 per level to stat 4, and take away 0.01 and 0.5 per level from stats 2
+		// and 3. Stats 5 and 6 take no upgrades.
 		for (int l = 1; l < 7; l++)
 		{
-			float num4 = this.GlobalMgr.shipsParams[this.GlobalMgr.heroCurrent - 1][l - 1];
+			float statValue = this.GlobalMgr.shipsParams[this.GlobalMgr.heroCurrent - 1][l - 1];
 			if (l == 1)
 			{
-				num4 += 10 * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
+				statValue += 10 * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][0];
 			}
 			if (l == 2)
 			{
-				num4 -= 0.01f * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
+				statValue -= 0.01f * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][1];
 			}
 			if (l == 3)
 			{
-				num4 -= 0.5f * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
+				statValue -= 0.5f * this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][2];
 			}
 			if (l == 4)
 			{
-				num4 += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
+				statValue += this.GlobalMgr.upgrades[this.GlobalMgr.heroCurrent - 1][3];
 			}
 			// Example: a value of 150 with min 100 and max 200 gives 50 percent. If min equals max
 			// this divides by zero.
-			float num5 = (num4 - this.GlobalMgr.paramsMinMax[l - 1].x) * 100f / (this.GlobalMgr.paramsMinMax[l - 1].y - this.GlobalMgr.paramsMinMax[l - 1].x);
+			float statPercent = (statValue - this.GlobalMgr.paramsMinMax[l - 1].x) * 100f / (this.GlobalMgr.paramsMinMax[l - 1].y - this.GlobalMgr.paramsMinMax[l - 1].x);
 			// For stats 2 and 3 a lower value is better, so the percent is flipped and a lower
 			// value gives a longer bar.
 			if (l == 2)
 			{
-				num5 = 100f - num5;
+				statPercent = 100f - statPercent;
 			}
 			if (l == 3)
 			{
-				num5 = 100f - num5;
+				statPercent = 100f - statPercent;
 			}
-			transform.Find("param_" + l).Find("bar_green").GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(num5 * num, 20f);
+			paramsRoot.Find("param_" + l).Find("bar_green").GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(statPercent * barWidthScale, 20f);
 		}
 		this.menuUpgrades.transform.Find("label_upgrades").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["upgrades"];
 		this.menuUpgrades.transform.Find("label_skillp").GetComponent<tk2dTextMesh>().text = this.GlobalMgr._lang["skillpoints"];

@@ -17,8 +17,8 @@ public class PowerUp : Photon.MonoBehaviour {
 
 	private bool inOutAnim = false;
 
-	private Color colorS;
-	private Color colorG;
+	private Color spriteColor;
+	private Color glowColor;
 
 	private Vector3 scale;
 
@@ -41,8 +41,8 @@ public class PowerUp : Photon.MonoBehaviour {
 
 		scale = sprite.scale;
 
-		colorS = sprite.color;
-		colorG = glow.color;
+		spriteColor = sprite.color;
+		glowColor = glow.color;
 
 	}
 
@@ -142,16 +142,16 @@ public class PowerUp : Photon.MonoBehaviour {
 		inUse = false;
 		inOutAnim = true;
 
-		colorS.a = 0;
-		colorG.a = 0;
+		spriteColor.a = 0;
+		glowColor.a = 0;
 
 		HOTween.To (sprite, 0.6f, new TweenParms()
-			.Prop ("color", colorS)
+			.Prop ("color", spriteColor)
 			.Ease(EaseType.EaseOutCubic)
 		);
 
 		HOTween.To (glow, 0.6f, new TweenParms()
-			.Prop ("color", colorG)
+			.Prop ("color", glowColor)
 			.Ease(EaseType.EaseOutCubic)
 		);
 
@@ -171,16 +171,16 @@ public class PowerUp : Photon.MonoBehaviour {
 		inUse = true;
 		inOutAnim = true;
 
-		colorS.a = 1f;
-		colorG.a = 0.34f;
+		spriteColor.a = 1f;
+		glowColor.a = 0.34f;
 
 		// Kills the fade and grow tweens from disable() so they cannot overwrite the colour and
 		// scale set below.
 		HOTween.Kill(sprite);
 		HOTween.Kill(glow);
 
-		sprite.color = colorS;
-		glow.color = colorG;
+		sprite.color = spriteColor;
+		glow.color = glowColor;
 
 		sprite.scale = new Vector3(0, 0, 0);
 

@@ -74,19 +74,19 @@ public class RoomManager : MonoBehaviour {
 		// 180 down to y = -120.
 		for (int i = 0; i < 6; i++) {
 			
-			GameObject newChatItem = Instantiate(tabMenuItem_obj);
-			newChatItem.layer = 8;
+			GameObject newTabItem = Instantiate(tabMenuItem_obj);
+			newTabItem.layer = 8;
 
-			newChatItem.transform.parent = tabMenu.transform;
-			newChatItem.transform.localPosition = new Vector3(0, 180 - 60*i, -10);
+			newTabItem.transform.parent = tabMenu.transform;
+			newTabItem.transform.localPosition = new Vector3(0, 180 - 60*i, -10);
 
-			newChatItem.transform.Find("name").gameObject.GetComponent<tk2dTextMesh>().text = "___";
-			newChatItem.transform.Find("kills").gameObject.GetComponent<tk2dTextMesh>().text = "0 / 0";
-			newChatItem.transform.Find("ping").gameObject.GetComponent<tk2dTextMesh>().text = "0";
+			newTabItem.transform.Find("name").gameObject.GetComponent<tk2dTextMesh>().text = "___";
+			newTabItem.transform.Find("kills").gameObject.GetComponent<tk2dTextMesh>().text = "0 / 0";
+			newTabItem.transform.Find("ping").gameObject.GetComponent<tk2dTextMesh>().text = "0";
 
-			newChatItem.SetActive(false);
+			newTabItem.SetActive(false);
 
-			items.Add(newChatItem.transform);
+			items.Add(newTabItem.transform);
 
 			item = new TabItem();
 			tabItems.Add(item);
@@ -158,11 +158,11 @@ public class RoomManager : MonoBehaviour {
 
 			RoomOptions roomOptions = new RoomOptions() { isVisible = true, maxPlayers = 6, IsOpen = true};
 
-			string randomRoomName = GlobalMgr.customRoomName;
+			string customRoomName = GlobalMgr.customRoomName;
 
 			GlobalMgr.enterCustomRoom = false;
 
-			PhotonNetwork.JoinOrCreateRoom(randomRoomName, roomOptions, TypedLobby.Default);
+			PhotonNetwork.JoinOrCreateRoom(customRoomName, roomOptions, TypedLobby.Default);
 
 		} else {
 
@@ -296,9 +296,9 @@ public class RoomManager : MonoBehaviour {
 
 				// Empty seats are filled with simulated players so the table always shows six
 				// rows; with 2 real players, fakePlayers 0 to 3 fill rows 2 to 5.
-				int e = 6 - PhotonNetwork.playerList.Length;
+				int emptySeats = 6 - PhotonNetwork.playerList.Length;
 
-				for (int i = 0; i < e; i++) {
+				for (int i = 0; i < emptySeats; i++) {
 
 					item = tabItems[PhotonNetwork.playerList.Length + i];
 
@@ -414,9 +414,9 @@ public class RoomManager : MonoBehaviour {
 			// differences do not cause a switch.
 			if (GlobalMgr.averagePing - bestPing >= 20) {
 
-				bool r = PhotonNetwork.SetMasterClient(bestPlayer);
+				bool result = PhotonNetwork.SetMasterClient(bestPlayer);
 
-				Debug.Log("SetMasterClient Result: " + r);
+				Debug.Log("SetMasterClient Result: " + result);
 
 			} else {
 

@@ -16,10 +16,10 @@ public class ScaleBlink : MonoBehaviour {
 
 		// Oscillates between 1 minus and 1 plus scaleMultiplier, so the default 0.1 gives 0.9 to
 		// 1.1; Z keeps its original scale.
-		float scaleMultiplier = 1f + Mathf.Sin(Time.time * 5f) * this.scaleMultiplier;
+		float currentScale = 1f + Mathf.Sin(Time.time * 5f) * this.scaleMultiplier;
 
-		scale.x = scaleMultiplier;
-		scale.y = scaleMultiplier;
+		scale.x = currentScale;
+		scale.y = currentScale;
 
 		transform.localScale = scale;
 
