@@ -10,7 +10,7 @@ public class BloodManager : Photon.MonoBehaviour
 
 	private float posZ;
 
-	private GameObject inst;
+	private GameObject explosionPrefab;
 
 	private ParticleSystem exp;
 
@@ -26,10 +26,10 @@ public class BloodManager : Photon.MonoBehaviour
 		this.slowDevice = this.GameMgr.GlobalMgr.slowDevice;
 		if (!this.slowDevice)
 		{
-			this.inst = (Resources.Load("particles") as GameObject);
+			this.explosionPrefab = (Resources.Load("particles") as GameObject);
 			for (int i = 0; i < 10; i++)
 			{
-				this.exp = UnityEngine.Object.Instantiate(this.inst).GetComponent<ParticleSystem>();
+				this.exp = UnityEngine.Object.Instantiate(this.explosionPrefab).GetComponent<ParticleSystem>();
 				this.exp.transform.position = new Vector3(1000f, 1000f, this.posZ);
 				this.explosions.Add(this.exp);
 			}
